@@ -1,0 +1,34 @@
+using System;
+using GARDAREN.ZALVATIA.Devices.Common.Library;
+
+namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
+{
+    /// <summary>
+    /// Payload for a controller device status change; the status is free text and the constructor
+    /// passes it through unchecked, so null or empty reaches handlers.
+    /// </summary>
+    public class ControllerDeviceEvent : EventArgs
+    {
+        public string DeviceStatus { get; set; }
+        public ControllerDeviceEvent(string deviceStatus)
+        {
+            this.DeviceStatus = deviceStatus;
+        }
+    }
+    /// <summary>
+    /// Swipe payload; constructor stores data as given, and properties stay settable so handlers
+    /// can alter them.
+    /// </summary>
+    public class CardSwipeEvent : EventArgs
+    {
+        public SessionType SessionType { get; set; }
+        public string CardSwipeData { get; set; }
+        public CardSwipeEvent(
+            SessionType sessionType,
+            string cardSwipeData)
+        {
+            this.SessionType = sessionType;
+            this.CardSwipeData = cardSwipeData;
+        }
+    }
+}
