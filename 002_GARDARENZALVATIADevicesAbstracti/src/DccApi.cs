@@ -183,4 +183,24 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         [DllImport(_dllName, EntryPoint = "BUICEjectDocument")]
         public static extern int BUICEjectDocument();
     }
+
+    /// <summary>
+    /// Values of the BUIC parameters and status that DigitalCheck reads and sets.
+    /// </summary>
+    public static class BuicApi
+    {
+        public enum Enable
+        {
+            OFF = DccApi.CFG_DEV_OFF,
+            ON = DccApi.CFG_DEV_ON
+        }
+
+        /// <summary>
+        /// BUICStatus returns 0 while the transport holds no document.
+        /// </summary>
+        public enum Status
+        {
+            NO_DOCUMENT_INSERTED = 0
+        }
+    }
 }

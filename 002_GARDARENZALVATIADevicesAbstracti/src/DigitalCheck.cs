@@ -985,7 +985,37 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
         private bool SetEndorsementDropFeed(EndorsementSettings endorsementSettings)
         {
-            return false;
+            // The text is drawn into the device's endorsement bitmap, which is then printed on
+            // each document; "{0}" becomes the device counter as in batch feed.
+            string formattedEndorseText = this.EndorseText.Replace("{0}", "%d");
+            var formatTextEvent = new DeviceFormatEndorseTextEvent(this._documentId, formattedEndorseText, false);
+            this.OnDeviceFormatEndorseTextEvent(formatTextEvent);
+            Log(TraceEventType.Information, $"Formatted endorsement text: {formatTextEvent.FormattedEndorseText}");
+
+            if (!CheckApiReturn(DccApi.CheckEndorsementStart(this._scannerType, endorsementSettings.EndorsementBmpLength), this._documentId, "CheckEndorsementStart"))
+            {
+                return false;
+            }
+
+            if (!CheckApiReturn(DccApi.DCCBatchPrintBMP(formatTextEvent.FormattedEndorseText, endorsementSettings.GetEndorsementStartPosition(this._scannerType, formatTextEvent.FormattedEndorseText),
+                    endorsementSettings.EndorsementMode, endorsementSettings.EndorsementStartCounter, endorsementSettings.EndorsementIncrement, endorsementSettings.EndorsementTextHeight,
+                    endorsementSettings.EndorsementXOffset, endorsementSettings.EndorsementYOffset, endorsementSettings.EndorsementBold, endorsementSettings.EndorsementItalic,
+                    endorsementSettings.EndorsementFont), this._documentId, "DCCBatchPrintBMP"))
+            {
+                return false;
+            }
+
+            if (!CheckApiReturn(DccApi.CheckEndorsementEnd(this._scannerType, endorsementSettings.EndorsementBmpFileName), this._documentId, "CheckEndorsementEnd"))
+            {
+                return false;
+            }
+
+            if (!this.SetParamString(DccApi.CFG_IJPRINTER_BMPFILENAME, endorsementSettings.EndorsementBmpFileName))
+            {
+                return false;
+            }
+
+            return this.SetParam(DccApi.CFG_IJPRINTER_PRINTBMP, (int)BuicApi.Enable.ON);
         }
 
         private bool SetEndorsementBatchFeed(EndorsementSettings endorsementSettings)
@@ -1028,8 +1058,8 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         private bool IsDropFeedScanner()
         {
             return (this._scannerType == 30
-                    && this._scannerType == 500
-                    && this._scannerType == 600);
+                    || this._scannerType == 500
+                    || this._scannerType == 600);
         }
 
         private abstract class EndorsementSettings

@@ -84,7 +84,11 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         Feeding,
         ExceptionInProgress,
         Locked,
-        Unknown = 999
+        Unknown = 999,
+        /// <summary>
+        /// A device that has not been started up reports the shut-down state.
+        /// </summary>
+        NotInitialized = ShutDown
     }
 
     public enum VxErrorCode
@@ -255,6 +259,74 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         VAPI_ARABIC_CHARSET = 9,
         VAPI_HEBREW_CHARSET = 10,
         VAPI_THAI_CHARSET = 11
+    }
+
+
+    /// <summary>
+    /// Device type ids of VxDevice.DeviceType, with the values of MvxApi.DEVICE_*.
+    /// </summary>
+    public enum VxDeviceTypes
+    {
+        MyVisionX = MvxApi.DEVICE_MYVISIONX,
+        VisionX = MvxApi.DEVICE_VISIONX,
+        VisionS = MvxApi.DEVICE_VISIONS,
+        IDeal = MvxApi.DEVICE_IDEAL,
+        WIDeal = MvxApi.DEVICE_WIDEAL,
+        ImageProcessor = MvxApi.DEVICE_WIDEAL + 1
+    }
+
+    /// <summary>
+    /// Models reported by the DEVICE_FEATURE_MODELE feature, with the values of MvxApi.DEVICE_*.
+    /// </summary>
+    public enum VisionXModel
+    {
+        MYVX = MvxApi.DEVICE_MYVISIONX,
+        VX = MvxApi.DEVICE_VISIONX,
+        VS = MvxApi.DEVICE_VISIONS,
+        ID = MvxApi.DEVICE_IDEAL,
+        WID = MvxApi.DEVICE_WIDEAL
+    }
+
+    /// <summary>
+    /// Printer types reported by the DEVICE_FEATURE_PRINTER feature; Unknown is a device without printer.
+    /// </summary>
+    public enum VisionXPrintType
+    {
+        Unknown = MvxApi.VisionPrinterType.DEVICE_PRINTER_DISABLED,
+        SingleLine = MvxApi.VisionPrinterType.DEVICE_PRINTER_SINGLE_LINE,
+        Agp = MvxApi.VisionPrinterType.DEVICE_PRINTER_AGP
+    }
+
+    /// <summary>
+    /// Image color depths of VxImageProperties.ColorDepth.
+    /// </summary>
+    public enum COLOR
+    {
+        COLOR_BIN = 1,
+        COLOR_256 = 8
+    }
+
+    public enum SMART_IMAGE_COLOR
+    {
+        SMART_IMAGE_COLOR_256_NOT_USED = 0
+    }
+
+    /// <summary>
+    /// Image formats of VxImageProperties.Format; NONE is MvxApi.FORMAT_NONE.
+    /// </summary>
+    public enum SMART_IMAGE_TYPE
+    {
+        SMART_IMAGE_NONE = MvxApi.FORMAT_NONE,
+        SMART_IMAGE_TIFF_G4 = 3
+    }
+
+    /// <summary>
+    /// Image paging of VxImageProperties.Paging.
+    /// </summary>
+    public enum SMART_IMAGE_PAGING
+    {
+        SMART_IMAGE_DONT_CARE = MvxApi.PAGING_ONLY_SINGLE,
+        SMART_IMAGE_PAGE1 = 1
     }
 
     #endregion

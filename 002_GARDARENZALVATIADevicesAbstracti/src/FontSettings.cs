@@ -43,7 +43,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 				italic = Italic,
 				underline = Underline,
 				characterFamily = FontFamily.VAPI_FAMILY_NONE,
-				weight = Bold ? FontWeight.VAPI_W_BOLD : FontWeight.VAPI_W_NONE
+				weight = Bold ? FontWeight.VAPI_BOLD_WEIGHT : FontWeight.VAPI_NORMAL_WEIGHT
 			};
 		}
 	}

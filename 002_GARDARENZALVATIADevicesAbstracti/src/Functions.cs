@@ -22,6 +22,27 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 		private const string mvxhlp = "VisionXApiHelper";
 
 		/// <summary>
+		/// Feature ids of GetDeviceFeature, with the values of MvxApi.DEVICE_FEATURE_*.
+		/// </summary>
+		public enum DeviceFeature
+		{
+			DEVICE_FEATURE_MODELE = MvxApi.DEVICE_FEATURE_DEVICE_TYPE,
+			DEVICE_FEATURE_PRINTER = MvxApi.DEVICE_FEATURE_PRINTER_TYPE,
+			DEVICE_FEATURE_FRANKER = MvxApi.DEVICE_FEATURE_FRANKING
+		}
+
+		/// <summary>
+		/// Parameter ids of SetSorterParameter, with the values of MvxApi.SORTER_PARAM_*.
+		/// </summary>
+		public enum SorterParameter : ushort
+		{
+			SORTER_PARAM_ENABLE_DOUBLE_FEED_DETECTION = MvxApi.SORTER_PARAM_DOUBLE_FEED_DETECTION_ENABLE,
+			SORTER_PARAM_POWER_FOR_DOUBLE_FEED_DETECTION = MvxApi.SORTER_PARAM_POWER_FOR_DOUBLE_FEED_DETECTION,
+			SORTER_PARAM_DELAY_FOR_DOUBLE_FEED_DETECTION = MvxApi.SORTER_PARAM_DELAY_FOR_DOUBLE_FEED_DETECTION,
+			SORTER_PARAM_CONFIDENCE_FOR_DOUBLE_FEED_DETECTION_MIN = MvxApi.SORTER_PARAM_CONFIDENCE_FOR_DOUBLE_FEED_DETECTION
+		}
+
+		/// <summary>
 		/// This function returns a string for the specific error.
 		/// </summary>
 		/// <param name="errorCode">Error code value, returned by applicable functions.</param>
