@@ -62,7 +62,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                     // on Wait, so the caller only continues after Dispose returns. The lambda
                     // reads MiddlewareDevice, which at this point is still the old device because
                     // assignment happens afterwards.
-                    Task task = Task.Factory.StartNew(() => null).
+                    Task task = Task.Factory.StartNew(() => (object)null).
                         ContinueWith(_ => {
                                              ((IDisposable)MiddlewareDevice.DeviceCommon).Dispose();
                         });
@@ -264,7 +264,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
 
         private EndorsementPosition GetEndorsementPosition(SessionType sessionType)
         {
-            return sessionType == SessionType.Cashletting ? EndorsementPosition.Top : EndorsementPosition.Bottom;
+            return sessionType == SessionType.Cashletting ? EndorsementPosition.Right : EndorsementPosition.Left;
         }
 
         #endregion
@@ -594,9 +594,9 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                     //Shared Feature
                     if (MiddlewareDevice.ScannerDevice.ManufacturerFeatures != null)
                     {
-                        MiddlewareDevice.ScannerDevice.ManufacturerFeatures.SetFeature<int>(ManufacturerFeatureType.PiggyBackDetectionConfidence, ConfigurableFeatures.PiggyBackDetectionConfidence);
-                        MiddlewareDevice.ScannerDevice.ManufacturerFeatures.SetFeature<int>(ManufacturerFeatureType.PiggyBackPhotoCellPower, ConfigurableFeatures.PiggyBackPhotoCellPower);
-                        MiddlewareDevice.ScannerDevice.ManufacturerFeatures.SetFeature<int>(ManufacturerFeatureType.PiggyBackTestPosInMillimeters, ConfigurableFeatures.PiggyBackTestPosInMillimeters);
+                        MiddlewareDevice.ScannerDevice.ManufacturerFeatures.SetFeature<int>(ManufacturerFeatureType.DoubleFeedConfidence, ConfigurableFeatures.PiggyBackDetectionConfidence);
+                        MiddlewareDevice.ScannerDevice.ManufacturerFeatures.SetFeature<int>(ManufacturerFeatureType.DoubleFeedPhotoCellPower, ConfigurableFeatures.PiggyBackPhotoCellPower);
+                        MiddlewareDevice.ScannerDevice.ManufacturerFeatures.SetFeature<int>(ManufacturerFeatureType.DoubleFeedTestPosInMillimeters, ConfigurableFeatures.PiggyBackTestPosInMillimeters);
                     }
 
                     if (exitPocket == ExitPocket.Internal)
@@ -726,7 +726,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             Rescan = true;
 
             // RescanItem is cleared so a caller polling it sees only the document from this scan.
-            // The DocumentStopped handler fills it in.
+            // The DOC_COMPLETED handler fills it in.
             RescanItem = null;
 
             middlewareDevice.ScannerDevice.StartScanning();
@@ -872,7 +872,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                     middlewareDevice.ScannerDevice.StopScanning();
                 }
 
-                // The closed status is not set here. It comes from the DeviceClosed device event,
+                // The closed status is not set here. It comes from the DEVICE_DISCONNECTED device event,
                 // which also clears the busy flag.
                 middlewareDevice.DeviceCommon.Close();
 
@@ -947,7 +947,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                     // disposed. This only works when DeviceCommon is itself IDisposable. The
                     // setter on the next assignment also disposes when DeviceCommon is
                     // IDisposable, so Dispose can run twice.
-                    Task task = Task.Factory.StartNew(() => null).
+                    Task task = Task.Factory.StartNew(() => (object)null).
                         ContinueWith(_ => {
                                              ((IDisposable)MiddlewareDevice.DeviceCommon).Dispose();
                         });
@@ -1303,18 +1303,18 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                 );
 
             // Remove any incomplete items being scanned
-            if (deviceEvent.Event == DeviceMessage.DeviceConnected ||
-                deviceEvent.Event == DeviceMessage.DeviceClosed)
+            if (deviceEvent.Event == DeviceMessage.DEVICE_CONNECTED ||
+                deviceEvent.Event == DeviceMessage.DEVICE_DISCONNECTED)
             {
                 _itemsManager.RemoveIncompleteItemsBeingScanned();
             }
 
-            if (deviceEvent.Event == DeviceMessage.DeviceConnected)
+            if (deviceEvent.Event == DeviceMessage.DEVICE_CONNECTED)
             {
                 statusString = SetDeviceStatus(Resources.Device_Connected);
                 Log(TraceEventType.Information, statusString);
             }
-            else if (deviceEvent.Event == DeviceMessage.CaptureStarted)
+            else if (deviceEvent.Event == DeviceMessage.SORTER_NEW_DOCUMENT)
             {
                 statusString = SetDeviceStatus(Resources.Device_WaitingNewDocument);
                 Log(TraceEventType.Information, statusString);
@@ -1328,7 +1328,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             }
 
             // Remove the item from being scanned and cache the document when they are completed
-            else if (deviceEvent.Event == DeviceMessage.DocumentStopped)
+            else if (deviceEvent.Event == DeviceMessage.DOC_COMPLETED)
             {
                 // If single mode...
                 // Move the check from the scanning queue to the completed queue
@@ -1387,12 +1387,12 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                     }
                 }
             }
-            else if (deviceEvent.Event == DeviceMessage.ErrorDetected)
+            else if (deviceEvent.Event == DeviceMessage.SORTER_EXCEPTION)
             {
                 statusString = SetDeviceStatus(Resources.Device_ScanStopped);
                 Log(TraceEventType.Information, statusString);
             }
-            else if (deviceEvent.Event == DeviceMessage.DeviceClosed)
+            else if (deviceEvent.Event == DeviceMessage.DEVICE_DISCONNECTED)
             {
                 IsDeviceBusy = false;
                 IsDeviceScanning = false;
@@ -1419,7 +1419,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                     deviceMicrEvent.TerminalNumber)
                 );
 
-            if (deviceMicrEvent.Event == DeviceMessage.CheckMicrRead)
+            if (deviceMicrEvent.Event == DeviceMessage.SORTER_MICR_AVAILABLE)
             {
                 Item item = _itemsManager.GetItemBeingScanned(deviceMicrEvent.DocumentId, true);
                 if (item != null)
@@ -1451,7 +1451,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                     deviceImageEvent.TerminalNumber)
                 );
 
-            if (deviceImageEvent.Event == DeviceMessage.CheckImagesReady)
+            if (deviceImageEvent.Event == DeviceMessage.IMAGES_READY)
             {
                 Log(TraceEventType.Information, "Images Ready 1");
                 Item item = _itemsManager.GetItemBeingScanned(deviceImageEvent.DocumentId, true);
@@ -1459,7 +1459,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                 if (item != null)
                 {
                     Log(TraceEventType.Information, "Images Ready 3");
-                    // Images are attached to the item still being scanned. If DocumentStopped has
+                    // Images are attached to the item still being scanned. If DOC_COMPLETED has
                     // already removed the item, the images are logged as unmatched and dropped.
                     item.Front = new Image(deviceImageEvent.checkScan.ImageFrontArray, true);
                     Log(TraceEventType.Information, "Images Ready 4");

@@ -31,4 +31,24 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             this.CardSwipeData = cardSwipeData;
         }
     }
+
+    public delegate void ServiceControllerEventDelegate(Events.ServiceEvent serviceEvent);
+
+    public delegate void ControllerEventDelegate(ControllerDeviceEvent controllerDeviceEvent);
+
+    public delegate void SingleScanEventDelegate(ItemData itemData);
+
+    public delegate void CardSwipeEventDelegate(CardSwipeEvent cardSwipeEvent);
+
+    /// <summary>
+    /// What a ServiceEvent tells the clients and the host program.
+    /// </summary>
+    public enum ServiceMessage
+    {
+        ConfiguredDevices,
+        MiddlewareConnected,
+        MiddlewareDisconnected,
+        ShutdownApplication,
+        BillAcceptorInitializeAndSignalR
+    }
 }

@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using GARDAREN.ZALVATIA.Devices.Tracing.Library;
 using GARDAREN.ZALVATIA.Devices.Service.SignalR.RemoteDeposit;
+using Bitmap = System.Drawing.Bitmap;
 
 namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
 {

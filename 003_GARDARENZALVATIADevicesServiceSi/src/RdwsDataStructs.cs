@@ -143,4 +143,77 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
         public List<RdwsException> Exceptions { get; set; }
         public List<RdwsScanRecord> ScanRecords { get; set; }
     }
+
+    /// <summary>
+    /// Client-facing copy of a web service exception.
+    /// </summary>
+    public class RdwsException
+    {
+        public RdwsException()
+        {
+        }
+
+        public RdwsException(IException exception) : this()
+        {
+            ExceptionType = exception.ExceptionType;
+            ErrorCode = exception.ErrorCode;
+            Module = exception.Module;
+            ShortMessage = exception.ShortMessage;
+            LongMessage = exception.LongMessage;
+            FrameworkMessage = exception.FrameworkMessage;
+        }
+
+        public ExceptionTypes ExceptionType { get; set; }
+        public int ErrorCode { get; set; }
+        public string Module { get; set; }
+        public string ShortMessage { get; set; }
+        public string LongMessage { get; set; }
+        public string FrameworkMessage { get; set; }
+    }
+
+    /// <summary>
+    /// Client-facing copy of a customer the web service knows for a check's account.
+    /// </summary>
+    public class RdwsCustomer
+    {
+        public RdwsCustomer()
+        {
+        }
+
+        public RdwsCustomer(WSCustomer customer) : this()
+        {
+            CustomerId = customer.CustomerId;
+            EntityId = customer.EntityId;
+            CustomerNumber = customer.CustomerNumber;
+            Name = customer.Name;
+            RoutingNumber = customer.RoutingNumber;
+            AccountNumber = customer.AccountNumber;
+        }
+
+        public long CustomerId { get; set; }
+        public int EntityId { get; set; }
+        public string CustomerNumber { get; set; }
+        public string Name { get; set; }
+        public string RoutingNumber { get; set; }
+        public string AccountNumber { get; set; }
+    }
+
+    /// <summary>
+    /// Client-facing totals of a remote deposit batch.
+    /// </summary>
+    public class RdwsRdcBatchTotals
+    {
+        public RdwsRdcBatchTotals()
+        {
+        }
+
+        public RdwsRdcBatchTotals(WSBatch batch) : this()
+        {
+            ScannedCount = batch.ScannedCount;
+            ScannedAmount = batch.ScannedAmount;
+        }
+
+        public int ScannedCount { get; set; }
+        public decimal ScannedAmount { get; set; }
+    }
 }

@@ -3,6 +3,12 @@ using System.Text;
 
 namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
 {
+    public enum FaultLevelEnum
+    {
+        Info,
+        Exception
+    }
+
     public class WebFaultDetail
     {
         #region construcors

@@ -9,10 +9,10 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR.Events
     /// </summary>
     public class ServiceEvent
     {
-        public Device Device;
+        public Abstraction.Library.Device Device;
         public ServiceMessage Event;
 
-        public ServiceEvent(ServiceMessage message, Device device)
+        public ServiceEvent(ServiceMessage message, Abstraction.Library.Device device)
         {
             Event = message;
             Device = device;

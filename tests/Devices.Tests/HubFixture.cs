@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Concurrent;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using GARDAREN.ZALVATIA.Devices.Service.SignalR;
+using Microsoft.AspNet.SignalR.Client;
+using Newtonsoft.Json.Linq;
+
+namespace GARDAREN.ZALVATIA.Devices.Tests
+{
+    /// <summary>
+    /// The hub host of the service, opened once on a free loopback port as the program opens it,
+    /// and a SignalR client of it that records what the hub pushes.
+    /// </summary>
+    internal static class HubServer
+    {
+        private static readonly Lazy<string> LazyUrl = new Lazy<string>(() =>
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var url = string.Format("http://127.0.0.1:{0}/", port);
+            HubHost.Instance.InitializeDeviceHub(TaskScheduler.Default);
+            if (!HubHost.Instance.Open(url))
+            {
+                throw new InvalidOperationException("The hub did not open on " + url);
+            }
+            return url;
+        });
+
+        public static string Url { get { return LazyUrl.Value; } }
+    }
+
+    internal sealed class HubClient : IDisposable
+    {
+        private readonly HubConnection _connection;
+
+        public HubClient()
+        {
+            _connection = new HubConnection(HubServer.Url);
+            Proxy = _connection.CreateHubProxy("DeviceHub");
+            foreach (var name in new[] { "deviceStatusChanged", "deviceError", "singleCheckScanned", "rdcSingleCheckScanned", "cardSwiped" })
+            {
+                var method = name;
+                Proxy.On<JToken>(method, value => Pushed.Add(Tuple.Create(method, value)));
+            }
+            Proxy.On<string, JToken>("serviceEvent", (message, device) => Pushed.Add(Tuple.Create("serviceEvent", (JToken)message)));
+            _connection.Start().Wait();
+        }
+
+        public IHubProxy Proxy { get; private set; }
+
+        public BlockingCollection<Tuple<string, JToken>> Pushed { get; } = new BlockingCollection<Tuple<string, JToken>>();
+
+        public T Call<T>(string method, params object[] args)
+        {
+            return Proxy.Invoke<T>(method, args).Result;
+        }
+
+        /// <summary>
+        /// The next push of the given name within ten seconds, skipping the others.
+        /// </summary>
+        public JToken WaitFor(string method)
+        {
+            Tuple<string, JToken> pushed;
+            while (Pushed.TryTake(out pushed, TimeSpan.FromSeconds(10)))
+            {
+                if (pushed.Item1 == method)
+                {
+                    return pushed.Item2;
+                }
+            }
+            throw new TimeoutException("No " + method + " pushed");
+        }
+
+        public void Dispose()
+        {
+            _connection.Dispose();
+        }
+    }
+}
