@@ -34,21 +34,28 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
 
             AppLog.Log(TraceEventType.Information, LogMessagePrefix, "Initializing Device Controller...");
             _controller = new DeviceController();
-            var clients = GlobalHost.ConnectionManager.GetHubContext<DeviceHub>().Clients;
             _controller.OnServiceControllerEvent += serviceEvent =>
             {
-                clients.All.serviceEvent(serviceEvent.Event.ToString(), _controller.GetSelectedDevice());
+                AllClients.serviceEvent(serviceEvent.Event.ToString(), _controller.GetSelectedDevice());
                 var handler = OnServiceEvent;
                 if (handler != null)
                 {
                     handler(serviceEvent);
                 }
             };
-            _controller.OnDeviceStatusChanged += deviceEvent => clients.All.deviceStatusChanged(deviceEvent.DeviceStatus);
-            _controller.OnDeviceError += deviceEvent => clients.All.deviceError(deviceEvent.DeviceStatus);
-            _controller.OnSingleCheckScanned += itemData => clients.All.singleCheckScanned(itemData);
-            _controller.OnCardSwiped += cardSwipeEvent => clients.All.cardSwiped(cardSwipeEvent);
-            ItemsManager.OnRdcSingleCheckScanned += itemData => clients.All.rdcSingleCheckScanned(itemData);
+            _controller.OnDeviceStatusChanged += deviceEvent => AllClients.deviceStatusChanged(deviceEvent.DeviceStatus);
+            _controller.OnDeviceError += deviceEvent => AllClients.deviceError(deviceEvent.DeviceStatus);
+            _controller.OnSingleCheckScanned += itemData => AllClients.singleCheckScanned(itemData);
+            _controller.OnCardSwiped += cardSwipeEvent => AllClients.cardSwiped(cardSwipeEvent);
+            ItemsManager.OnRdcSingleCheckScanned += itemData => AllClients.rdcSingleCheckScanned(itemData);
+        }
+
+        /// <summary>
+        /// Looked up at each push, so that the serializer the host's startup registers is used.
+        /// </summary>
+        private static dynamic AllClients
+        {
+            get { return GlobalHost.ConnectionManager.GetHubContext<DeviceHub>().Clients.All; }
         }
 
         #region Devices and middleware

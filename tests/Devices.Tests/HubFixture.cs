@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -61,19 +62,29 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
         }
 
         /// <summary>
-        /// The next push of the given name within ten seconds, skipping the others.
+        /// The next push of the given name (and value, when given) within ten seconds, skipping
+        /// the others.
         /// </summary>
-        public JToken WaitFor(string method)
+        public JToken WaitFor(string method, string value = null)
         {
             Tuple<string, JToken> pushed;
             while (Pushed.TryTake(out pushed, TimeSpan.FromSeconds(10)))
             {
-                if (pushed.Item1 == method)
+                if (pushed.Item1 == method && (value == null || (string)pushed.Item2 == value))
                 {
                     return pushed.Item2;
                 }
             }
-            throw new TimeoutException("No " + method + " pushed");
+            throw new TimeoutException(string.Format("No {0} {1} pushed", method, value));
+        }
+
+        /// <summary>
+        /// The names pushed so far, after the pushes of a finished call had a moment to arrive.
+        /// </summary>
+        public string[] PushedNames()
+        {
+            Thread.Sleep(500);
+            return Pushed.Select(p => p.Item1).ToArray();
         }
 
         public void Dispose()
