@@ -1,5 +1,10 @@
 using System;
 using System.Collections.Concurrent;
+using System.Configuration;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -19,16 +24,50 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
     {
         private static readonly Lazy<string> LazyUrl = new Lazy<string>(() =>
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var url = string.Format("http://127.0.0.1:{0}/", port);
+            var url = string.Format("http://127.0.0.1:{0}/", FreePort());
             HubHost.Instance.InitializeDeviceHub(TaskScheduler.Default);
             if (!HubHost.Instance.Open(url))
             {
                 throw new InvalidOperationException("The hub did not open on " + url);
             }
+            return url;
+        });
+
+        public static string Url { get { return LazyUrl.Value; } }
+
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+
+    /// <summary>
+    /// The remote deposit web service's stand-in, started once on a free loopback port with its
+    /// shipped settings and ended with the test run.
+    /// </summary>
+    internal static class RemoteDepositServer
+    {
+        private static readonly Lazy<string> LazyUrl = new Lazy<string>(() =>
+        {
+            // Under Mono the SOAP client starts System.Web's HttpRuntime, which replaces the
+            // configuration system with one that reads the entry program's config: the test
+            // host's, not this assembly's. Starting it here and putting the first one back keeps
+            // the tests' appSettings (the program itself reads its own config either way).
+            var configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            var original = configSystem.GetValue(null);
+            RuntimeHelpers.RunClassConstructor(typeof(System.Web.HttpRuntime).TypeHandle);
+            configSystem.SetValue(null, original);
+
+            var baseDir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'));
+            var exe = Path.Combine(baseDir.FullName, "../../../../../stubs/RemoteDepositService/bin", baseDir.Parent.Name, "net48/RemoteDepositService.exe");
+            var url = string.Format("http://127.0.0.1:{0}/", HubServer.FreePort());
+            var process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" {1}", exe, url)) { UseShellExecute = false, RedirectStandardOutput = true });
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => process.Kill();
+            process.StandardOutput.ReadLine();
             return url;
         });
 
