@@ -12,6 +12,7 @@ using GARDAREN.ZALVATIA.Devices.Service.SignalR.Events;
 using AppKit;
 using Foundation;
 using System.Drawing;
+using Image = System.Drawing.Image;
 
 namespace Devices.SignalRHost
 {

@@ -62,8 +62,7 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
             RuntimeHelpers.RunClassConstructor(typeof(System.Web.HttpRuntime).TypeHandle);
             configSystem.SetValue(null, original);
 
-            var baseDir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'));
-            var exe = Path.Combine(baseDir.FullName, "../../../../../stubs/RemoteDepositService/bin", baseDir.Parent.Name, "net48/RemoteDepositService.exe");
+            var exe = TestSupport.BuiltProgram("stubs/RemoteDepositService/bin/{0}/net48/RemoteDepositService.exe");
             var url = string.Format("http://127.0.0.1:{0}/", HubServer.FreePort());
             var process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" {1}", exe, url)) { UseShellExecute = false, RedirectStandardOutput = true });
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => process.Kill();
@@ -78,9 +77,13 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
     {
         private readonly HubConnection _connection;
 
-        public HubClient()
+        public HubClient() : this(HubServer.Url)
         {
-            _connection = new HubConnection(HubServer.Url);
+        }
+
+        public HubClient(string url)
+        {
+            _connection = new HubConnection(url);
             Proxy = _connection.CreateHubProxy("DeviceHub");
             foreach (var name in new[] { "deviceStatusChanged", "deviceError", "singleCheckScanned", "rdcSingleCheckScanned", "cardSwiped" })
             {
