@@ -46,12 +46,14 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
     }
 
     /// <summary>
-    /// The remote deposit web service's stand-in, started once on a free loopback port with its
-    /// shipped settings and ended with the test run.
+    /// The remote deposit web service's stand-in, started on a free loopback port with its shipped
+    /// settings for the tests of a class, and ended after them.
     /// </summary>
-    internal static class RemoteDepositServer
+    public sealed class RemoteDepositServer : IDisposable
     {
-        private static readonly Lazy<string> LazyUrl = new Lazy<string>(() =>
+        private readonly Process _process;
+
+        public RemoteDepositServer()
         {
             // Under Mono the SOAP client starts System.Web's HttpRuntime, which replaces the
             // configuration system with one that reads the entry program's config: the test
@@ -63,14 +65,18 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
             configSystem.SetValue(null, original);
 
             var exe = TestSupport.BuiltProgram("stubs/RemoteDepositService/bin/{0}/net48/RemoteDepositService.exe");
-            var url = string.Format("http://127.0.0.1:{0}/", HubServer.FreePort());
-            var process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" {1}", exe, url)) { UseShellExecute = false, RedirectStandardOutput = true });
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) => process.Kill();
-            process.StandardOutput.ReadLine();
-            return url;
-        });
+            Url = string.Format("http://127.0.0.1:{0}/", HubServer.FreePort());
+            _process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" {1}", exe, Url)) { UseShellExecute = false, RedirectStandardOutput = true });
+            _process.StandardOutput.ReadLine();
+        }
 
-        public static string Url { get { return LazyUrl.Value; } }
+        public string Url { get; private set; }
+
+        public void Dispose()
+        {
+            _process.Kill();
+            _process.Dispose();
+        }
     }
 
     internal sealed class HubClient : IDisposable

@@ -14,16 +14,17 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
     /// <summary>
     /// The remote deposit jobs, over SignalR through the hub, against the web service's stand-in.
     /// </summary>
-    public class RemoteDepositTests : IDisposable
+    public class RemoteDepositTests : IClassFixture<RemoteDepositServer>, IDisposable
     {
         private const string Token = "stand-in-token";
         private const int Entity = 42;
         private static int _lastBatchId = 100;
         private readonly HubClient _client = new HubClient();
-        private readonly string _url = RemoteDepositServer.Url;
+        private readonly string _url;
 
-        public RemoteDepositTests()
+        public RemoteDepositTests(RemoteDepositServer server)
         {
+            _url = server.Url;
             Assert.True(_client.Call<bool>("MiddlewareOpen", SessionType.Rdc, "ScannerSimulator"));
             _client.Call<JObject>("DeviceOpen", SessionType.Rdc, "ScannerSimulator", true, false, false, "", ExitPocket.Internal);
         }

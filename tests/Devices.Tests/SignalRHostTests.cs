@@ -62,7 +62,11 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
                 finally
                 {
                     Process.Start("kill", "-INT " + program.Id).WaitForExit();
-                    Assert.True(program.WaitForExit(10000));
+                    if (!program.WaitForExit(10000))
+                    {
+                        program.Kill();
+                        Assert.Fail("Ctrl+C did not end the program");
+                    }
                 }
             }
 
