@@ -83,7 +83,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
 
             if (e.Exception != null && e.Exception.InnerException != null)
                 AppLog.Log(TraceEventType.Warning, LogMessagePrefix, "TPL Exception (InnerException): " + e.Exception.InnerException.Message);
-            else if (e.Exception != null && e.Exception.InnerException != null)
+            else if (e.Exception != null)
                 AppLog.Log(TraceEventType.Warning, LogMessagePrefix, "TPL Exception: " + e.Exception.Message);
             else
                 AppLog.Log(TraceEventType.Warning, LogMessagePrefix, "TPL Exception: Eating Unknown UnobservedTaskException");
