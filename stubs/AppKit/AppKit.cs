@@ -73,20 +73,6 @@ namespace AppKit
                 }
             }
 
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                if (Current == this)
-                {
-                    d(state);
-                    return;
-                }
-                using (var done = new ManualResetEventSlim())
-                {
-                    Post(s => { d(s); done.Set(); }, state);
-                    done.Wait();
-                }
-            }
-
             public override SynchronizationContext CreateCopy()
             {
                 return this;

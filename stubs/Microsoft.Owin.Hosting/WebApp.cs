@@ -103,10 +103,6 @@ namespace Microsoft.Owin.Hosting
             env["owin.ResponseBody"] = body;
             env["server.RemoteIpAddress"] = request.RemoteEndPoint.Address.ToString();
             env["server.RemotePort"] = request.RemoteEndPoint.Port.ToString();
-            env["server.LocalIpAddress"] = request.LocalEndPoint.Address.ToString();
-            env["server.LocalPort"] = request.LocalEndPoint.Port.ToString();
-            env["server.IsLocal"] = request.IsLocal;
-            env["server.OnSendingHeaders"] = new Action<Action<object>, object>(body.OnSendingHeaders);
 
             try
             {
@@ -145,7 +141,6 @@ namespace Microsoft.Owin.Hosting
         private readonly HttpListenerResponse _response;
         private readonly IDictionary<string, object> _env;
         private readonly CancellationTokenSource _cancelled;
-        private readonly List<Tuple<Action<object>, object>> _onSendingHeaders = new List<Tuple<Action<object>, object>>();
         private readonly object _syncRoot = new object();
 
         public ResponseBody(HttpListenerResponse response, IDictionary<string, object> env, CancellationTokenSource cancelled)
@@ -156,11 +151,6 @@ namespace Microsoft.Owin.Hosting
         }
 
         public bool HeadersSent { get; private set; }
-
-        public void OnSendingHeaders(Action<object> callback, object state)
-        {
-            _onSendingHeaders.Add(Tuple.Create(callback, state));
-        }
 
         public void Complete()
         {
@@ -184,11 +174,6 @@ namespace Microsoft.Owin.Hosting
                     return;
                 }
                 HeadersSent = true;
-            }
-
-            for (int i = _onSendingHeaders.Count - 1; i >= 0; i--)
-            {
-                _onSendingHeaders[i].Item1(_onSendingHeaders[i].Item2);
             }
 
             object status;
