@@ -220,14 +220,15 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
         #endregion
 
         /// <summary>
-        /// Runs the controller call on the UI thread scheduler; an exception reaches the caller as
-        /// a hub error carrying a WebFaultDetail.
+        /// Runs the controller call on the UI thread scheduler; tasks it starts don't inherit that
+        /// scheduler, so its long-running workers get threads of their own. An exception reaches
+        /// the caller as a hub error carrying a WebFaultDetail.
         /// </summary>
         private static async Task<T> Run<T>(Func<T> call)
         {
             try
             {
-                return await Task.Factory.StartNew(call, CancellationToken.None, TaskCreationOptions.None,
+                return await Task.Factory.StartNew(call, CancellationToken.None, TaskCreationOptions.HideScheduler,
                     DeviceController.UiThreadContext ?? TaskScheduler.Default);
             }
             catch (Exception ex)

@@ -25,7 +25,7 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
         private static readonly Lazy<string> LazyUrl = new Lazy<string>(() =>
         {
             var url = string.Format("http://127.0.0.1:{0}/", FreePort());
-            HubHost.Instance.InitializeDeviceHub(TaskScheduler.Default);
+            HubHost.Instance.InitializeDeviceHub(MainLoop.Start());
             if (!HubHost.Instance.Open(url))
             {
                 throw new InvalidOperationException("The hub did not open on " + url);
@@ -42,6 +42,41 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+    }
+
+    /// <summary>
+    /// One thread's loop with its synchronization context, as the program's main loop: the hub's
+    /// calls run there, one at a time.
+    /// </summary>
+    internal sealed class MainLoop : SynchronizationContext
+    {
+        private readonly BlockingCollection<Tuple<SendOrPostCallback, object>> _work = new BlockingCollection<Tuple<SendOrPostCallback, object>>();
+
+        public static TaskScheduler Start()
+        {
+            var loop = new MainLoop();
+            var scheduler = new TaskCompletionSource<TaskScheduler>();
+            new Thread(() =>
+            {
+                SetSynchronizationContext(loop);
+                scheduler.SetResult(TaskScheduler.FromCurrentSynchronizationContext());
+                foreach (var work in loop._work.GetConsumingEnumerable())
+                {
+                    work.Item1(work.Item2);
+                }
+            }) { IsBackground = true }.Start();
+            return scheduler.Task.Result;
+        }
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            _work.Add(Tuple.Create(d, state));
+        }
+
+        public override SynchronizationContext CreateCopy()
+        {
+            return this;
         }
     }
 
@@ -106,7 +141,12 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
 
         public T Call<T>(string method, params object[] args)
         {
-            return Proxy.Invoke<T>(method, args).Result;
+            var call = Proxy.Invoke<T>(method, args);
+            if (!call.Wait(TimeSpan.FromSeconds(30)))
+            {
+                throw new TimeoutException(method + " did not answer");
+            }
+            return call.Result;
         }
 
         /// <summary>
