@@ -83,6 +83,10 @@ namespace Devices.SignalRHost
             {
 
             }
+            else if (serviceEvent.Event == ServiceMessage.ShutdownApplication)
+            {
+                NSApplication.SharedApplication.Terminate(this);
+            }
         }
 
         public override void WillTerminate(NSNotification notification)

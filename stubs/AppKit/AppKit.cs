@@ -12,6 +12,7 @@ namespace AppKit
     public class NSApplication
     {
         private static RunLoop _mainLoop;
+        private static bool _terminated;
 
         public static NSApplication SharedApplication { get; private set; }
 
@@ -23,27 +24,34 @@ namespace AppKit
         }
 
         /// <summary>
-        /// Runs the main loop on this thread until the process is interrupted (Ctrl+C), after the
-        /// delegate registered as "AppDelegate" has been told that launching finished; the delegate
-        /// is told then that the application terminates.
+        /// Runs the main loop on this thread until the application is terminated (Terminate, or
+        /// Ctrl+C), after the delegate registered as "AppDelegate" has been told that launching
+        /// finished; the delegate is told then that the application terminates.
         /// </summary>
         public static void Main(string[] args)
         {
             _mainLoop = new RunLoop();
             SynchronizationContext.SetSynchronizationContext(_mainLoop);
-            bool interrupted = false;
             var interrupt = new Thread(() =>
             {
                 new UnixSignal(Signum.SIGINT).WaitOne();
-                _mainLoop.Post(state => interrupted = true, null);
+                SharedApplication.Terminate(null);
             }) { IsBackground = true };
             interrupt.Start();
 
             var appDelegate = (NSApplicationDelegate)Activator.CreateInstance(RegisterAttribute.FindType("AppDelegate"));
             SharedApplication.Delegate = appDelegate;
             _mainLoop.Post(state => appDelegate.DidFinishLaunching(new NSNotification()), null);
-            _mainLoop.Run(() => interrupted);
+            _mainLoop.Run(() => _terminated);
             appDelegate.WillTerminate(new NSNotification());
+        }
+
+        /// <summary>
+        /// Ends the main loop once the work in hand is done; Main then tells the delegate.
+        /// </summary>
+        public void Terminate(object sender)
+        {
+            _mainLoop.Post(state => _terminated = true, null);
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
         }
 
         [Fact]
-        public void TheProgramServesTheHubUntilInterrupted()
+        public void TheProgramServesTheHubUntilShutDown()
         {
             var exe = TestSupport.BuiltProgram("001_DevicesSignalRHost/bin/{0}/Devices.SignalRHost.app/Contents/MacOS/Devices.SignalRHost.exe");
             var start = new ProcessStartInfo("mono", "Devices.SignalRHost.exe")
@@ -57,15 +57,17 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
                         var device = client.Call<JObject>("DeviceOpen", SessionType.SingleFeed, "ScannerSimulator", true, false, false, "", ExitPocket.Internal);
                         Assert.True(client.Call<bool>("DeviceStartScanning", (string)device["Make"], (string)device["TerminalNumber"]));
                         Assert.NotNull(client.WaitFor("singleCheckScanned")["micr"]);
+
+                        // Its answer may or may not arrive before the program ends.
+                        client.Proxy.Invoke("ShutdownApplication");
+                        Assert.True(program.WaitForExit(10000), "ShutdownApplication did not end the program");
                     }
                 }
                 finally
                 {
-                    Process.Start("kill", "-INT " + program.Id).WaitForExit();
-                    if (!program.WaitForExit(10000))
+                    if (!program.HasExited)
                     {
                         program.Kill();
-                        Assert.Fail("Ctrl+C did not end the program");
                     }
                 }
             }
