@@ -178,16 +178,15 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
         private int GetAppSettingInt(string settingName, int defaultValue)
         {
-            // Note TryParse writes 0 to result on failure, so an unparsable setting yields 0, not
-            // defaultValue; the warning is logged either way.
             int result = defaultValue;
             string strResult;
-            // A setting that is present but not a number leaves the default in place, because a
-            // failed TryParse sets result to 0 and it is returned as is only on success...
+            // A setting that is present but not a number leaves the default in place: a failed
+            // TryParse writes 0 to result, so the default is put back.
             if (ValidateAppSetting(settingName, out strResult) && 
                 !int.TryParse(strResult, out result))
             {
                 AppLog.Log(System.Diagnostics.TraceEventType.Warning, LogMessagePrefix, "Parsing Int AppSetting Failed");
+                result = defaultValue;
             }
             return result;
         }
