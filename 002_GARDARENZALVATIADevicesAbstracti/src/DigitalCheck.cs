@@ -669,7 +669,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         /// <summary>
         /// Applies settings in a fixed order and stops at the first failed SetParam, leaving the
         /// later settings at whatever the device already had. Batching is enabled only when single
-        /// feed mode is off.
+        /// feed mode is off and the scanner is not a drop-feed scanner.
         /// </summary>
         private bool ConfigureDevice()
         {

@@ -1172,10 +1172,6 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                         documentId = (int)Marshal.PtrToStructure(msgData, typeof(int));
                         HandleSorterSetItemOutput(documentId);
                         suppress = false;
-                        // Printer data is sent once per item after its pocket is chosen. This is
-                        // in addition to the send in HandleSorterNewDocument, so an endorsed item
-                        // can receive text twice.
-                        SendPrinterData(documentId);
                         break;
                     case WMPAR.SORTER_EXCEPTION:
                         // The int read here carries both the document id and the error code.
