@@ -7,6 +7,7 @@ using Microsoft.Owin.Hosting;
 using Newtonsoft.Json;
 using Owin;
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.Serialization.Json;
@@ -14,6 +15,7 @@ using System.Threading.Tasks;
 using System.IO;
 using GARDAREN.ZALVATIA.Devices.Service.SignalR.Properties;
 using System.Collections.Generic;
+using System.Web.Cors;
 
 namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
 {
@@ -176,16 +178,21 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             GlobalHost.Configuration.DisconnectTimeout = new TimeSpan(0, 0, 6);
             GlobalHost.Configuration.KeepAlive = null; //Disable KeepAlived on the server
             
-            //Enable cross domain
-            app.UseCors(CorsOptions.AllowAll);
+            //Enable cross domain for the web pages whose origins the AllowedOrigins setting lists
+            var corsPolicy = new CorsPolicy { AllowAnyHeader = true, AllowAnyMethod = true, SupportsCredentials = true };
+            foreach (var origin in (ConfigurationManager.AppSettings["AllowedOrigins"] ?? string.Empty).Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                corsPolicy.Origins.Add(origin);
+            }
+            app.UseCors(new CorsOptions { PolicyProvider = new CorsPolicyProvider { PolicyResolver = request => Task.FromResult(corsPolicy) } });
 
             // Turn on the error page
             app.UseErrorPage(ErrorPageOptions.ShowAll);
 
-            // Turn on cross domain JSONP requests
+            // Cross domain JSONP stays off: any page could read the hub's answers through it
             app.MapSignalR(new Microsoft.AspNet.SignalR.HubConfiguration
             {
-                EnableJSONP =true
+                EnableJSONP =false
             });
 
             // Add the hub pipeline module that filters hub calls while the service is not started.

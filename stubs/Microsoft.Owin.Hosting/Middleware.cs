@@ -1,60 +1,107 @@
-// Stand-in for Microsoft.Owin.Cors and Microsoft.Owin.Diagnostics (no registry here serves them):
-// UseCors(CorsOptions.AllowAll) and UseErrorPage(ErrorPageOptions.ShowAll), as OWIN middleware.
+// Stand-in for Microsoft.Owin.Cors, Microsoft.AspNet.Cors's CorsPolicy and Microsoft.Owin.Diagnostics
+// (no registry here serves them): UseCors with a policy resolved for each request, and
+// UseErrorPage(ErrorPageOptions.ShowAll), as OWIN middleware.
 using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
+using System.Web.Cors;
 using Microsoft.Owin.Hosting;
 using Owin;
+
+namespace System.Web.Cors
+{
+    /// <summary>
+    /// The origins a cross-origin request may come from; the methods and headers it may use.
+    /// </summary>
+    public class CorsPolicy
+    {
+        public bool AllowAnyHeader { get; set; }
+
+        public bool AllowAnyMethod { get; set; }
+
+        public IList<string> Origins { get; } = new List<string>();
+
+        public bool SupportsCredentials { get; set; }
+    }
+}
 
 namespace Microsoft.Owin.Cors
 {
     using AppFunc = Func<IDictionary<string, object>, Task>;
 
-    /// <summary>
-    /// Only the policy that allows every origin, method and header.
-    /// </summary>
+    public interface ICorsPolicyProvider
+    {
+        Task<CorsPolicy> GetCorsPolicyAsync(IOwinRequest request);
+    }
+
+    public class CorsPolicyProvider : ICorsPolicyProvider
+    {
+        public Func<IOwinRequest, Task<CorsPolicy>> PolicyResolver { get; set; }
+
+        public virtual Task<CorsPolicy> GetCorsPolicyAsync(IOwinRequest request)
+        {
+            return PolicyResolver(request);
+        }
+    }
+
     public class CorsOptions
     {
-        public static readonly CorsOptions AllowAll = new CorsOptions();
+        public ICorsPolicyProvider PolicyProvider { get; set; }
     }
 
     public static class CorsExtensions
     {
         public static IAppBuilder UseCors(this IAppBuilder app, CorsOptions options)
         {
-            return app.Use(new Func<AppFunc, AppFunc>(next => env => Invoke(next, env)));
+            return app.Use(new Func<AppFunc, AppFunc>(next => env => Invoke(next, env, options)));
         }
 
-        private static Task Invoke(AppFunc next, IDictionary<string, object> env)
+        /// <summary>
+        /// A request from an origin the policy does not list goes on without CORS headers, so the
+        /// browser keeps the answer from the page; its preflight is answered here without them.
+        /// </summary>
+        private static async Task Invoke(AppFunc next, IDictionary<string, object> env, CorsOptions options)
         {
             var requestHeaders = (IDictionary<string, string[]>)env["owin.RequestHeaders"];
             var responseHeaders = (IDictionary<string, string[]>)env["owin.ResponseHeaders"];
             string[] origin;
-            if (!requestHeaders.TryGetValue("Origin", out origin))
+            var policy = await options.PolicyProvider.GetCorsPolicyAsync(new OwinRequest(env));
+            if (policy == null || !requestHeaders.TryGetValue("Origin", out origin))
             {
-                return next(env);
+                await next(env);
+                return;
             }
 
-            responseHeaders["Access-Control-Allow-Origin"] = origin;
-            responseHeaders["Access-Control-Allow-Credentials"] = new[] { "true" };
+            var allowed = policy.Origins.Contains(origin[0]);
+            if (allowed)
+            {
+                responseHeaders["Access-Control-Allow-Origin"] = origin;
+                if (policy.SupportsCredentials)
+                {
+                    responseHeaders["Access-Control-Allow-Credentials"] = new[] { "true" };
+                }
+            }
 
             string[] method;
             if ((string)env["owin.RequestMethod"] == "OPTIONS" && requestHeaders.TryGetValue("Access-Control-Request-Method", out method))
             {
                 // A preflight request is answered here and goes no further down the pipeline.
-                responseHeaders["Access-Control-Allow-Methods"] = method;
+                env["owin.ResponseStatusCode"] = 204;
+                if (allowed && policy.AllowAnyMethod)
+                {
+                    responseHeaders["Access-Control-Allow-Methods"] = method;
+                }
                 string[] headers;
-                if (requestHeaders.TryGetValue("Access-Control-Request-Headers", out headers))
+                if (allowed && policy.AllowAnyHeader && requestHeaders.TryGetValue("Access-Control-Request-Headers", out headers))
                 {
                     responseHeaders["Access-Control-Allow-Headers"] = headers;
                 }
-                env["owin.ResponseStatusCode"] = 204;
-                return Task.FromResult(0);
+                return;
             }
 
-            return next(env);
+            await next(env);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using GARDAREN.ZALVATIA.Devices.Abstraction.Library;
 using GARDAREN.ZALVATIA.Devices.Common.Library;
@@ -43,6 +44,24 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
         {
             Assert.Equal(new[] { "VisionApi", "DigitalCheck", "ScannerSimulator" }, _client.Call<List<string>>("GetDevices"));
             _client.WaitFor("serviceEvent", "ConfiguredDevices");
+        }
+
+        [Fact]
+        public void OnlyPagesOfTheAllowedOriginsReadTheHubsAnswers()
+        {
+            var negotiate = HubServer.Url + "signalr/negotiate?clientProtocol=1.5&connectionData=%5B%7B%22name%22%3A%22devicehub%22%7D%5D";
+            foreach (var origin in new[] { "http://deposit.test", "http://foreign.test" })
+            {
+                using (var web = new WebClient())
+                {
+                    web.Headers["Origin"] = origin;
+                    Assert.StartsWith("{", web.DownloadString(negotiate));
+                    Assert.Equal(origin == "http://deposit.test" ? origin : null, web.ResponseHeaders["Access-Control-Allow-Origin"]);
+                }
+            }
+
+            var jsonp = Assert.Throws<WebException>(() => new WebClient().DownloadString(negotiate + "&callback=page"));
+            Assert.Equal(HttpStatusCode.Forbidden, ((HttpWebResponse)jsonp.Response).StatusCode);
         }
 
         [Fact]
