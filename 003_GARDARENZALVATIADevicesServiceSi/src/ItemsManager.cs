@@ -88,71 +88,80 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             {
                 foreach (var item in itemRequestQueue.GetConsumingEnumerable())
                 {
-                    Log(TraceEventType.Information, string.Format("ItemsManager: '{0}' Item In Route", item.DocumentId.ToString()));
-                    long itemServerId;
-                    IException[] itemExceptions;
-                    WSCustomer[] wsCustomers;
-                    CheckDecision checkDecision;
-                    ScanState status;
-
-                    rdwsController.SendItem(item, true, out itemServerId, out itemExceptions, out wsCustomers,
-                        out checkDecision, out status);
-
-                    Log(TraceEventType.Information, "Try to add to data response dictionary.");
-                    // TryAdd fails when the same batch and GUID is already stored; the earlier
-                    // entry is kept and the listener is not called.
-                    if (dataResponseDictionary.TryAdd(
-                        new Tuple<SessionType, int, string>(SessionType.Rdc, rdwsController.Rdws.BatchId, item.ItemGuid),
-                        new ItemData(item, itemServerId, itemExceptions, wsCustomers, checkDecision, status, false)))
+                    try
                     {
-                        Log(TraceEventType.Information,
-                            string.Format("'{0}' ItemId, '{1}' DocId Added", itemServerId.ToString(), item.DocumentId.ToString()));
+                        Log(TraceEventType.Information, string.Format("ItemsManager: '{0}' Item In Route", item.DocumentId.ToString()));
+                        long itemServerId;
+                        IException[] itemExceptions;
+                        WSCustomer[] wsCustomers;
+                        CheckDecision checkDecision;
+                        ScanState status;
 
-                       var handler = OnRdcSingleCheckScanned;
-                       if (handler != null)
-                       {
-                           // Listeners get a separate ItemData instance from the one stored in the
-                           // dictionary.
-                           handler(new ItemData(item, itemServerId, itemExceptions, wsCustomers, checkDecision, status, false));
-                       }
+                        rdwsController.SendItem(item, true, out itemServerId, out itemExceptions, out wsCustomers,
+                            out checkDecision, out status);
+
+                        Log(TraceEventType.Information, "Try to add to data response dictionary.");
+                        // TryAdd fails when the same batch and GUID is already stored; the earlier
+                        // entry is kept and the listener is not called.
+                        if (dataResponseDictionary.TryAdd(
+                            new Tuple<SessionType, int, string>(SessionType.Rdc, rdwsController.Rdws.BatchId, item.ItemGuid),
+                            new ItemData(item, itemServerId, itemExceptions, wsCustomers, checkDecision, status, false)))
+                        {
+                            Log(TraceEventType.Information,
+                                string.Format("'{0}' ItemId, '{1}' DocId Added", itemServerId.ToString(), item.DocumentId.ToString()));
+
+                           var handler = OnRdcSingleCheckScanned;
+                           if (handler != null)
+                           {
+                               // Listeners get a separate ItemData instance from the one stored in the
+                               // dictionary.
+                               handler(new ItemData(item, itemServerId, itemExceptions, wsCustomers, checkDecision, status, false));
+                           }
                        
-                    }
-                    else
-                    {
-                        Log(TraceEventType.Critical,
-                            string.Format("'{0}' ItemId, '{1}' DocId NOT Added", itemServerId.ToString(),
-                                item.DocumentId.ToString()));
-                    }
-
-                    Log(TraceEventType.Information, "Try to add to image response dictionary.");
-                    if (imageResponseDictionary.TryAdd(
-                        new Tuple<int, string, long>(rdwsController.Rdws.BatchId, item.ItemGuid, itemServerId),
-                        new ItemImage(item, false)))
-                    {
-                        Log(TraceEventType.Information,
-                            string.Format("'{0}' Image Added", itemServerId.ToString()));
-                    }
-                    else
-                    {
-                        Log(TraceEventType.Critical,
-                            string.Format("'{0}' Image NOT Added", itemServerId.ToString()));
-                    }
-
-                    // Only worker 1 starts extra workers, and only after it has handled its first
-                    // item, up to NumberOfWorkers.
-                    if (workerNumber == 1 && NumberOfWorkers > 1)
-                    {
-                        if (!BWorker2)
+                        }
+                        else
                         {
-                            BWorker2 = true;
-                            StartWorker(2, itemRequestQueue, dataResponseDictionary, imageResponseDictionary, rdwsController);
+                            Log(TraceEventType.Critical,
+                                string.Format("'{0}' ItemId, '{1}' DocId NOT Added", itemServerId.ToString(),
+                                    item.DocumentId.ToString()));
                         }
 
-                        if (!BWorker3 && NumberOfWorkers > 2)
+                        Log(TraceEventType.Information, "Try to add to image response dictionary.");
+                        if (imageResponseDictionary.TryAdd(
+                            new Tuple<int, string, long>(rdwsController.Rdws.BatchId, item.ItemGuid, itemServerId),
+                            new ItemImage(item, false)))
                         {
-                            BWorker3 = true;
-                            StartWorker(3, itemRequestQueue, dataResponseDictionary, imageResponseDictionary, rdwsController);
+                            Log(TraceEventType.Information,
+                                string.Format("'{0}' Image Added", itemServerId.ToString()));
                         }
+                        else
+                        {
+                            Log(TraceEventType.Critical,
+                                string.Format("'{0}' Image NOT Added", itemServerId.ToString()));
+                        }
+
+                        // Only worker 1 starts extra workers, and only after it has handled its first
+                        // item, up to NumberOfWorkers.
+                        if (workerNumber == 1 && NumberOfWorkers > 1)
+                        {
+                            if (!BWorker2)
+                            {
+                                BWorker2 = true;
+                                StartWorker(2, itemRequestQueue, dataResponseDictionary, imageResponseDictionary, rdwsController);
+                            }
+
+                            if (!BWorker3 && NumberOfWorkers > 2)
+                            {
+                                BWorker3 = true;
+                                StartWorker(3, itemRequestQueue, dataResponseDictionary, imageResponseDictionary, rdwsController);
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        // An item that fails on its way is logged and left; the worker goes on
+                        // with the next ones.
+                        Log(TraceEventType.Critical, string.Format("'{0}' DocId NOT handled: {1}", item.DocumentId.ToString(), ex));
                     }
                 }
             }, TaskCreationOptions.LongRunning);

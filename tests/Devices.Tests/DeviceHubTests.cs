@@ -301,6 +301,11 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
             OnDeviceEvent(new Abstraction.Library.Events.DeviceEvent(0, DeviceMessage.DEVICE_DISCONNECTED, 0, this));
         }
 
+        protected void Raise(DeviceMessage message, int documentId)
+        {
+            OnDeviceEvent(new Abstraction.Library.Events.DeviceEvent(documentId, message, 0, this));
+        }
+
         public bool DeviceSupports(string option) { return true; }
         public void Initialize() { }
         public void Reset() { }

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using Bitmap = System.Drawing.Bitmap;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
+using GARDAREN.ZALVATIA.Devices.Abstraction.Library;
+using GARDAREN.ZALVATIA.Devices.Abstraction.Library.Events;
 using GARDAREN.ZALVATIA.Devices.Common.Library;
 using GARDAREN.ZALVATIA.Devices.Service.SignalR;
 using GARDAREN.ZALVATIA.Devices.Service.SignalR.RemoteDeposit;
@@ -180,6 +183,28 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
         }
 
         [Fact]
+        public void ACheckThatFailsOnItsWayLeavesTheNextOnesGoing()
+        {
+            _client.Call<bool>("MiddlewareDisconnect");
+            var scanner = new ImagelessFirstScanner();
+            DeviceFactory.SetCreateHook(name => name == "ImagelessFirstScanner" ? new Abstraction.Library.Device(scanner, scanner) : null);
+            try
+            {
+                Assert.True(_client.Call<bool>("MiddlewareOpen", SessionType.Rdc, "ImagelessFirstScanner"));
+                _client.Call<JObject>("DeviceOpen", SessionType.Rdc, "ImagelessFirstScanner", true, false, false, "", ExitPocket.Internal);
+            }
+            finally
+            {
+                DeviceFactory.SetCreateHook(null);
+            }
+
+            var rdws = NewBatch();
+            Assert.True(_client.Call<bool>("RdcDeviceStartScanning", rdws, "Endorsing", "END-1"));
+            Assert.True(_client.Call<bool>("RdcDeviceStartScanning", rdws, "Endorsing", "END-1"));
+            Assert.Equal(2, (int)_client.WaitFor("rdcSingleCheckScanned")["documentId"]);
+        }
+
+        [Fact]
         public void WrongTokenComesBackAsExceptionsAndStoresNothing()
         {
             var rdws = NewBatch("wrong-token");
@@ -188,6 +213,30 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
             Assert.Equal(0, (long)item["itemServerId"]);
             Assert.Equal("Invalid security token.", (string)item["itemExceptions"].Single()["shortMessage"]);
             Assert.Equal(0, (int)Totals(rdws)["scannedCount"]);
+        }
+    }
+
+    /// <summary>
+    /// A scanner whose first check comes without its images, as when they could not be read, and
+    /// whose later checks bring the images of the shipped file's first check.
+    /// </summary>
+    internal class ImagelessFirstScanner : EndorsingScanner, IScanner
+    {
+        private static readonly byte[] CheckImage = Convert.FromBase64String(
+            XDocument.Load(TestSupport.ChecksFile).Root.Element("Check").Element("FrontImage").Value);
+        private int _documentId;
+
+        public new event DeviceImageDelegate OnDeviceImageEvent;
+
+        public new void StartScanning()
+        {
+            _documentId++;
+            Raise(DeviceMessage.SORTER_NEW_DOCUMENT, _documentId);
+            if (_documentId > 1)
+            {
+                OnDeviceImageEvent(new DeviceImageEvent(_documentId, new Abstraction.Library.CheckScan { ImageFrontArray = CheckImage, ImageBackArray = CheckImage }));
+            }
+            Raise(DeviceMessage.DOC_COMPLETED, _documentId);
         }
     }
 }
