@@ -941,15 +941,14 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
         {
             if (MiddlewareDevice != null)
             {
-                if (MiddlewareDevice.ScannerDevice != null && MiddlewareDevice.ScannerDevice is IDisposable)
+                if (MiddlewareDevice.ScannerDevice != null && MiddlewareDevice.ScannerDevice is IDisposable &&
+                    !ReferenceEquals(MiddlewareDevice.ScannerDevice, MiddlewareDevice.DeviceCommon))
                 {
-                    // The check is on ScannerDevice, but DeviceCommon is the object cast and
-                    // disposed. This only works when DeviceCommon is itself IDisposable. The
-                    // setter on the next assignment also disposes when DeviceCommon is
-                    // IDisposable, so Dispose can run twice.
+                    // A scanner part of its own is disposed here; the common part, the scanner
+                    // itself when it is both, is disposed by the null assignment below.
                     Task task = Task.Factory.StartNew(() => (object)null).
                         ContinueWith(_ => {
-                                             ((IDisposable)MiddlewareDevice.DeviceCommon).Dispose();
+                                             ((IDisposable)MiddlewareDevice.ScannerDevice).Dispose();
                         });
                     task.Wait();
                 }

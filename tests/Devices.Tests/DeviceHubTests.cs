@@ -214,6 +214,29 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
         }
 
         [Fact]
+        public void MiddlewareDisconnectDisposesEachPartOnce()
+        {
+            var separate = new DisposableScanner();
+            var shared = new DisposableScanner();
+            foreach (var device in new[] { new Abstraction.Library.Device(new EndorsingScanner(), separate), new Abstraction.Library.Device(shared, shared) })
+            {
+                DeviceFactory.SetCreateHook(name => device);
+                try
+                {
+                    Assert.True(_client.Call<bool>("MiddlewareOpen", SessionType.SingleFeed, "DisposableScanner"));
+                }
+                finally
+                {
+                    DeviceFactory.SetCreateHook(null);
+                }
+                Assert.True(_client.Call<bool>("MiddlewareDisconnect"));
+            }
+
+            Assert.Equal(1, separate.Disposals);
+            Assert.Equal(1, shared.Disposals);
+        }
+
+        [Fact]
         public void ShutdownApplicationReachesTheHostProgram()
         {
             var seen = new List<ServiceMessage>();
@@ -311,5 +334,15 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
         public void Reset() { }
         public void Eject() { }
         public void StopScanning() { }
+    }
+
+    internal class DisposableScanner : EndorsingScanner, IDisposable
+    {
+        public int Disposals { get; private set; }
+
+        public void Dispose()
+        {
+            Disposals++;
+        }
     }
 }
