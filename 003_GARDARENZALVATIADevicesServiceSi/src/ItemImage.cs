@@ -19,9 +19,8 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             // null.
             if (frontImageByteArray != null && frontImageByteArray.Length > 0 && backImageByteArray != null && backImageByteArray.Length > 0)
             {
-                // The front bytes go into Back and the back bytes go into Front.
-                Back = new Image(frontImageByteArray, returnTiff);
-                Front = new Image(backImageByteArray, returnTiff);
+                Front = new Image(frontImageByteArray, returnTiff);
+                Back = new Image(backImageByteArray, returnTiff);
             }
         }
 

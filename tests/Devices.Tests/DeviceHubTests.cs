@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using System.Xml.Linq;
 using GARDAREN.ZALVATIA.Devices.Abstraction.Library;
 using GARDAREN.ZALVATIA.Devices.Common.Library;
 using GARDAREN.ZALVATIA.Devices.Service.SignalR;
@@ -144,6 +145,12 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
             Assert.Equal(ImageStrips(item["back"]), ImageStrips(_client.Call<JObject>("GetImage", guid, 2)));
             Assert.Null(_client.Call<JObject>("GetImage", guid, 3));
             Assert.Null(_client.Call<JObject>("GetImage", Guid.NewGuid().ToString(), 1));
+
+            var check = XDocument.Load(TestSupport.ChecksFile).Root.Element("Check");
+            var sides = new ItemImage(Convert.FromBase64String(check.Element("FrontImage").Value),
+                Convert.FromBase64String(check.Element("BackImage").Value), guid, true);
+            Assert.Equal(check.Element("FrontImage").Value, sides.Front.TiffEncoded);
+            Assert.Equal(check.Element("BackImage").Value, sides.Back.TiffEncoded);
         }
 
         [Theory]
