@@ -38,9 +38,10 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
 
                 AppLog.Log(TraceEventType.Information, LogMessagePrefix, "In Image 3b");
 
-                var bitmap = new Bitmap(img);
-
-                AppLog.Log(TraceEventType.Information, LogMessagePrefix, "In Image 4");
+                using (img)
+                using (var bitmap = new Bitmap(img))
+                {
+                    AppLog.Log(TraceEventType.Information, LogMessagePrefix, "In Image 4");
 
                     // break apart data
                     PixelHeight = bitmap.Height;
@@ -67,7 +68,6 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                     var pxFormat = bitmap.PixelFormat;
 
                     AppLog.Log(TraceEventType.Information, LogMessagePrefix, "In Image 11");
-                    // Each Clone is passed straight to PngEncode and never disposed here.
                     PngByteArraySlice1 =
                         PngEncode(bitmap.Clone(new RectangleF(0, 0, imageSliceWidth, PixelHeight), pxFormat));
 
@@ -97,6 +97,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                             new RectangleF(imageSliceWidth*5, 0, imageSliceWidth, PixelHeight), pxFormat));
 
                     AppLog.Log(TraceEventType.Information, LogMessagePrefix, "In Image 17");
+                }
             }
             catch (Exception ex)
             {
@@ -128,9 +129,8 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                 // The image stays in use only inside this block, because the stream backs it until
                 // the slices are encoded.
                 using (var mss = new MemoryStream(data))
+                using (var img = System.Drawing.Image.FromStream(mss))
                 {
-                    var img = System.Drawing.Image.FromStream(mss);
-
                     // break apart data
                     PixelHeight = img.Height;
                     PixelWidth = img.Width;
@@ -187,11 +187,12 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
         public string TiffEncoded { get; set; }
 
         /// <summary>
-        /// Returns the PNG bytes of the given bitmap; the caller keeps ownership of the bitmap.
+        /// Returns the PNG bytes of the given bitmap, a strip cut for it, and disposes the bitmap.
         /// </summary>
         private static byte[] PngEncode(Bitmap image)
         {
             AppLog.Log(TraceEventType.Information, LogMessagePrefix, "In PngEncode 1");
+            using (image)
             using (var stream = new MemoryStream())
             {
                 AppLog.Log(TraceEventType.Information, LogMessagePrefix, "In PngEncode 2");
