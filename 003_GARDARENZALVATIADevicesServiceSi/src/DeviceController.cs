@@ -674,16 +674,23 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                 throw new InvalidOperationException(statusString);
             }
 
-            // The scanning flag is set before StartScanning. If StartScanning throws, the flag
-            // stays true and later start calls return false until a stop, close or disconnect
-            // clears it.
+            // The scanning flag is set before StartScanning, whose events may already clear it.
+            // If StartScanning throws, the flag is cleared again.
             IsDeviceScanning = true;
 
             // Clearing Rescan makes the next completed document go into the completed-items cache
             // rather than RescanItem.
             Rescan = false;
 
-            middlewareDevice.ScannerDevice.StartScanning();
+            try
+            {
+                middlewareDevice.ScannerDevice.StartScanning();
+            }
+            catch (Exception)
+            {
+                IsDeviceScanning = false;
+                throw;
+            }
 
             statusString = SetDeviceStatus(Resources.Device_ScanStarted);
             Log(TraceEventType.Information, statusString);
@@ -729,7 +736,15 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             // The DOC_COMPLETED handler fills it in.
             RescanItem = null;
 
-            middlewareDevice.ScannerDevice.StartScanning();
+            try
+            {
+                middlewareDevice.ScannerDevice.StartScanning();
+            }
+            catch (Exception)
+            {
+                IsDeviceScanning = false;
+                throw;
+            }
 
             statusString = SetDeviceStatus(Resources.Device_ScanStarted);
             Log(TraceEventType.Information, statusString);
@@ -1345,8 +1360,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                         _itemsManager.AddCompletedItem(item);
 
                         // A single-feed session pulls the item straight back out of the cache and
-                        // pushes it to the client, so it is not left queued. OnDeviceError is
-                        // called without a null check on the failure path.
+                        // pushes it to the client, so it is not left queued.
                         if (_itemsManager.SessionType == SessionType.SingleFeed)
                         {
                             ItemData itemData = GetScannedItem(SessionType.SingleFeed);
@@ -1357,7 +1371,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                                     OnSingleCheckScanned(itemData);
                                 }
                             }
-                            else
+                            else if (OnDeviceError != null)
                             {
                                 OnDeviceError(new ControllerDeviceEvent("Error retrieving scanned check."));
                             }
