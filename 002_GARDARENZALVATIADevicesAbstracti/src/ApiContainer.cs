@@ -8,19 +8,10 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 	public class ApiContainer
 	{
 		/// <summary>
-		/// Every new container clears the shared static lookup, so constructing one for
-		/// XmlSerializer leaves it empty until Load fills it again.
-		/// </summary>
-		public ApiContainer()
-		{
-			ClassToApi = new Dictionary<string, Api>();
-		}
-
-		/// <summary>
 		/// Static, so the last Load call decides lookups for every instance; keys are lower-cased
 		/// class names.
 		/// </summary>
-		private static Dictionary<string, Api> ClassToApi { get; set; }
+		private static Dictionary<string, Api> ClassToApi { get; set; } = new Dictionary<string, Api>();
 
 		private List<Api> _apis = new List<Api>();
 		[XmlArray("Apis")]

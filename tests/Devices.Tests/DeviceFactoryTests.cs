@@ -19,6 +19,9 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
             Assert.Equal("Digital Check", DeviceFactory.GetDeviceMakeFromClassName("digitalcheck"));
             Assert.Equal("Scanner", DeviceFactory.GetDeviceMakeFromClassName("ScannerSimulator"));
             Assert.Equal(string.Empty, DeviceFactory.GetDeviceMakeFromClassName("NoSuchScanner"));
+
+            var another = new ApiContainer();
+            Assert.Equal("Scanner", DeviceFactory.GetDeviceMakeFromClassName("ScannerSimulator"));
         }
 
         [Fact]
@@ -104,7 +107,7 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
             finally
             {
                 DeviceFactory.ConfiguredDeviceList = configured;
-                // Deserializing a container empties the shared class lookup; loading the catalog refills it.
+                // Puts the embedded catalog's upgrades back.
                 DeviceFactory.ApiContainer = new ApiContainer().Load();
             }
         }
