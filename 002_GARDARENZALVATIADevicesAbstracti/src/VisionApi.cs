@@ -1152,8 +1152,12 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                         break;  
                     case WMPAR.SORTER_DOCUMENT_INSIDE_POCKET:
                     case WMPAR.MAGCARD:
-                    case WMPAR.SET_DOWNSTREAM_OPTIONS:
                     case WMPAR.COMPRESSED_IMG_FOR_DECISION:
+                        suppress = false;
+                        break;
+                    case WMPAR.SET_DOWNSTREAM_OPTIONS:
+                        documentId = (int)Marshal.PtrToStructure(msgData, typeof(int));
+                        HandleSetDownstreamOptions((uint)documentId);
                         suppress = false;
                         break;
                     case WMPAR.DOC_COMPLETED:
