@@ -325,7 +325,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 		/// </param>
 		/// <param name="MaxLen">Size of target buffer. Must be bigger than VAPI_MAX_PATH. If this is zero, only the required buffer length will be return.</param>
 		/// <returns>Error code. VAPI_SUCCESS indicates no error.</returns>
-		[DllImport(mvxapi, EntryPoint = "GetDeviceState")]
+		[DllImport(mvxapi, EntryPoint = "GetDeviceStateString")]
 		public static extern uint GetDeviceStateString(uint DeviceID, StringBuilder pcDeviceStateString, int MaxLen);
 
 
