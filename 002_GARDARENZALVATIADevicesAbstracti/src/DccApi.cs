@@ -152,7 +152,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                                          ref int piFinalImageQuality, ref int piFinalContrast, ref DocStatus piDocStatus);
 
         [DllImport(_dllName, EntryPoint = "DCCGetSinglePageSize")]
-        public static extern int DCCGetSinglePageSize(int pchugeImage);
+        public static extern int DCCGetSinglePageSize(IntPtr pchugeImage);
 
         [DllImport(_dllName, EntryPoint = "DCCBatchPrintBMP")]
         public static extern int DCCBatchPrintBMP(string pcPrintString, int dwStartPosition, int dwMode, int iStartCOunter, int iIncrement, 

@@ -1234,7 +1234,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             {
                 get
                 {
-                    return $"MD:{_front.ToInt32()}";
+                    return $"MD:{_front}";
                 }
             }
 
@@ -1242,7 +1242,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             {
                 get
                 {
-                    return $"MD:{_back.ToInt32()}";
+                    return $"MD:{_back}";
                 }
             }
 
@@ -1261,7 +1261,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             {
                 // The copy length comes from the page size the API reports for the buffer, not
                 // from the 1,000,000-byte allocation.
-                byte[] returnValue = new byte[DccApi.DCCGetSinglePageSize(ptr.ToInt32())];
+                byte[] returnValue = new byte[DccApi.DCCGetSinglePageSize(ptr)];
                 Marshal.Copy(ptr, returnValue, 0, returnValue.Length);
 
                 return returnValue;

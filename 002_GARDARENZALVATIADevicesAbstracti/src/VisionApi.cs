@@ -633,8 +633,8 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 {
                     // This computes the address of entry itemIndex in the native array: base plus
                     // itemIndex times the struct size. With a 100-byte struct, entry 2 starts 200
-                    // bytes in. The (int) cast limits this to 32-bit addresses.
-                    IntPtr ipVxDeviceListItem = (IntPtr)(sizeOfVxDeviceList * itemIndex + (int)ipDeviceList);
+                    // bytes in.
+                    IntPtr ipVxDeviceListItem = IntPtr.Add(ipDeviceList, sizeOfVxDeviceList * itemIndex);
                     VxDeviceList vxDeviceList = (VxDeviceList)Marshal.PtrToStructure(ipVxDeviceListItem, typeof(VxDeviceList));
                     VxDevices.Add(new VxDevice(vxDeviceList));
                 }
@@ -1280,11 +1280,10 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             checkScan.ImageFrontArray = new byte[frontImage.BufferLen];
             Marshal.Copy(frontImage.pBuffer, checkScan.ImageFrontArray, 0, frontImage.BufferLen);
 
-            // ToInt32 truncates the pointer, so this arithmetic assumes a 32-bit process.
             int jumpMemory = Marshal.SizeOf(frontImage);
             // This uses the same two-entry stride as HandleImagesReady, but this method never
             // frees the native buffer itself.
-            imgPtr = new IntPtr(imgPtr.ToInt32() + jumpMemory * 2); //For backside image I jump the handle of 2 images to get the tiff.
+            imgPtr = IntPtr.Add(imgPtr, jumpMemory * 2); //For backside image I jump the handle of 2 images to get the tiff.
             CompressedImage backImage = (CompressedImage)Marshal.PtrToStructure(imgPtr, typeof(CompressedImage));
             checkScan.ImageBackArray = new byte[backImage.BufferLen];
             Marshal.Copy(backImage.pBuffer, checkScan.ImageBackArray, 0, backImage.BufferLen);
@@ -1314,7 +1313,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             // Front2, Rear1, Rear2 set in SetDeviceParameters. Reordering those image slots would
             // make this offset read the wrong image. With a 16-byte entry the rear image starts 32
             // bytes after the front one.
-            imgPtr = new IntPtr(imgPtr.ToInt32() + jumpMemory * 2); //For backside image I jump the handle of 2 images to get the tiff.
+            imgPtr = IntPtr.Add(imgPtr, jumpMemory * 2); //For backside image I jump the handle of 2 images to get the tiff.
             CompressedImage backImage = (CompressedImage)Marshal.PtrToStructure(imgPtr, typeof(CompressedImage));
             checkScan.ImageBackArray = new byte[backImage.BufferLen];
             Marshal.Copy(backImage.pBuffer, checkScan.ImageBackArray, 0, backImage.BufferLen);

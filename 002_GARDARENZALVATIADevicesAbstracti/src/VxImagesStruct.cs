@@ -126,9 +126,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                     images.Add(index, item.pBuffer);
                 }
 
-                // The pointer is cast to int, so on a 64-bit process addresses above the 32-bit
-                // range overflow; the walk assumes a 32-bit process.
-                ptr = (IntPtr)((int)ptr + Marshal.SizeOf(typeof(CompressedImage)));
+                ptr = IntPtr.Add(ptr, Marshal.SizeOf(typeof(CompressedImage)));
             }
 
             return images;  
@@ -161,7 +159,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
                 // Steps by the managed size of CompressedImage, one pointer plus one Int32, which
                 // must equal the native entry stride.
-                ptr = (IntPtr)((int)ptr + Marshal.SizeOf(typeof(CompressedImage)));
+                ptr = IntPtr.Add(ptr, Marshal.SizeOf(typeof(CompressedImage)));
             }
 
             return images;
@@ -189,7 +187,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                     images.Add(index, buffer);
                 }
 
-                ptr = (IntPtr)((int)ptr + Marshal.SizeOf(typeof(CompressedImage)));
+                ptr = IntPtr.Add(ptr, Marshal.SizeOf(typeof(CompressedImage)));
             }
 
             return images;
