@@ -172,7 +172,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         // Sorter States
 
         public const uint PRT_SRC_FILE = 0x00;
-        public const uint PRT_SRC_MEM_PTR = 0x00;
+        public const uint PRT_SRC_MEM_PTR = 0x01;
 
         /// <summary>
         /// 99 is outside the 0x00 to 0x0A range of real states; it differs from DeviceState.Unknown
