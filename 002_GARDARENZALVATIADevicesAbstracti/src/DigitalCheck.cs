@@ -545,7 +545,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
 		    Log(TraceEventType.Information, string.Format("Firing DeviceEvent: DEVICE_CONNECTED - '{0}'", this._documentId));
             DeviceEvent evnt = new DeviceEvent(0, DeviceMessage.DEVICE_CONNECTED, 0);
-            this.OnDeviceEvent(evnt);
+            this.OnDeviceEvent?.Invoke(evnt);
 
             if (!GetScannerInfo() || !ConfigureDevice())
             {
@@ -643,8 +643,8 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             {
                 Log(TraceEventType.Information, $"Getting DCC S/N: {serialNo}");
                 // Drops the first five characters of the serial number, e.g. "ABCDE12345" becomes
-                // "12345".
-                this.TerminalNumber = serialNo.ToString().Substring(5);
+                // "12345"; a shorter one, or none read, leaves it empty.
+                this.TerminalNumber = serialNo.ToString().Substring(Math.Min(5, serialNo.Length));
                 Log(TraceEventType.Information, $"DCC Terminal Set: {this.TerminalNumber}");
             }
 
@@ -778,18 +778,15 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
         private void CmdStopScanning()
         {
-            // Abort raises ThreadAbortException on the scan thread. Its finally block may already
-            // have set _scanThread to null by the time the second check runs, so that check guards
-            // Join against a null reference.
-            if (this._scanThread != null)
+            // Abort raises ThreadAbortException on the scan thread. Its finally block may set
+            // _scanThread to null at any time, so the thread is taken once and joined from there.
+            var scanThread = this._scanThread;
+            if (scanThread != null)
             {
                 Log(TraceEventType.Information, "Aborting and joining the scan thread");
-                this._scanThread.Abort();
-                if (this._scanThread != null)
-                {
-                    this._scanThread.Join();
-                    this._scanThread = null;
-                }
+                scanThread.Abort();
+                scanThread.Join();
+                this._scanThread = null;
                 Log(TraceEventType.Information, "Scan thread stopped");
             }
 
@@ -989,7 +986,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             // each document; "{0}" becomes the device counter as in batch feed.
             string formattedEndorseText = this.EndorseText.Replace("{0}", "%d");
             var formatTextEvent = new DeviceFormatEndorseTextEvent(this._documentId, formattedEndorseText, false);
-            this.OnDeviceFormatEndorseTextEvent(formatTextEvent);
+            this.OnDeviceFormatEndorseTextEvent?.Invoke(formatTextEvent);
             Log(TraceEventType.Information, $"Formatted endorsement text: {formatTextEvent.FormattedEndorseText}");
 
             if (!CheckApiReturn(DccApi.CheckEndorsementStart(this._scannerType, endorsementSettings.EndorsementBmpLength), this._documentId, "CheckEndorsementStart"))
@@ -1025,7 +1022,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             // text is what gets printed.
             string formattedEndorseText = this.EndorseText.Replace("{0}", "%d");
             var formatTextEvent = new DeviceFormatEndorseTextEvent(this._documentId, formattedEndorseText, false);
-            this.OnDeviceFormatEndorseTextEvent(formatTextEvent);
+            this.OnDeviceFormatEndorseTextEvent?.Invoke(formatTextEvent);
             Log(TraceEventType.Information, $"Formatted endorsement text: {formatTextEvent.FormattedEndorseText}");
 
             if (!this.SetParam(106, 1))
