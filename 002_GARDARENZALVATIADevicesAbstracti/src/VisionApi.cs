@@ -562,7 +562,12 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 VisionXApiCallbackHandler cbFn = new VisionXApiCallbackHandler(ScannerMessage);
                 // The delegate is pinned in a GCHandle because the native API keeps calling it
                 // after StartUp returns. If it were collected, the next ScannerMessage callback
-                // would call into freed memory. Dispose releases the handle.
+                // would call into freed memory. Dispose releases the handle, and so does the next
+                // connect for the handle of one that failed.
+                if (cbHandle.IsAllocated)
+                {
+                    cbHandle.Free();
+                }
                 cbHandle = GCHandle.Alloc(cbFn); //To prevent garbage collection
                 _deviceId = 0;
                 if(CheckApiReturn(VxFunctions.StartUp(serialNoStr, cbFn, out _deviceId), DocumentIdNone, "Startup"))
@@ -747,14 +752,14 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 // and it only happens after a successful ShutDown.
                 Thread.Sleep(sleepTime);
 
-                // A failed ShutDown leaves Closed false and fires no disconnect event, but the
-                // callback handle is still released below.
+                // A failed ShutDown leaves Closed false, fires no disconnect event and keeps the
+                // callback handle, since the native side may still call it.
                 _closed = true;
                 Log(TraceEventType.Information, "Firing DeviceEvent: DEVICE_DISCONNECTED");
                 DeviceEvent evt = new DeviceEvent(DocumentIdNone, DeviceMessage.DEVICE_DISCONNECTED, 0, this as IDevice);
                 OnDeviceEvent(evt);
+                Dispose();
             }
-            Dispose();
         }
 
         private void Shutdown()
@@ -1518,8 +1523,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         public void Dispose()
         {
             // Dispose only frees the callback handle, and the IsAllocated check lets it run more
-            // than once. CmdClose calls it even when ShutDown fails, so any callback after that
-            // point would run against a released delegate.
+            // than once. CmdClose calls it only after a successful ShutDown.
             if (cbHandle.IsAllocated)
             {
                 cbHandle.Free();
