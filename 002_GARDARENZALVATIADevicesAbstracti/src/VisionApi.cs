@@ -582,6 +582,11 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                     }
                     LoadDeviceInfo();
                 }
+                else
+                {
+                    FireDeviceErrorEvent(DocumentIdNone, Error_DEVICE.UNKNOWN_SORTER_ERROR, "Error trying to initialize/start scanner");
+                    return;
+                }
             }
             catch (Exception ex)
             {
@@ -590,9 +595,8 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 return;
             }
 
-            // SetDeviceParameters runs even when StartUp failed, because only an exception returns
-            // early above. In that case it waits up to 30 seconds for ChangeParameters and then
-            // reports a communication failure.
+            // SetDeviceParameters runs only after a successful StartUp; a failed one or an
+            // exception returns early above.
             if (SetDeviceParameters() == false)
             {
                 return;
@@ -865,10 +869,6 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             {
                 _frankingSupported = modelType == 1;
                 Log(TraceEventType.Information, string.Format("Device does {0} support franking", _frankingSupported ? string.Empty : "not"));
-                // This unconditionally overwrites the feature result, so franking is treated as
-                // supported whenever the feature query succeeds. The log line above still reports
-                // the real value.
-                _frankingSupported = true;
             }
 
             _endorsingSupported = false;
