@@ -82,12 +82,13 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 	                    LockedSelectedDeviceClass = value;
 	                }
 
-                    // Empty and "-1" are stored but do not notify listeners; reading the handler
-                    // twice can race with an unsubscribe and throw.
+                    // Empty and "-1" are stored but do not notify listeners; the handler is read
+                    // once, so an unsubscribe in between cannot leave it null.
+                    var handler = SelectedDeviceChanged;
                     if (!string.IsNullOrEmpty(LockedSelectedDeviceClass) && LockedSelectedDeviceClass != "-1" &&
-                        SelectedDeviceChanged != null)
+                        handler != null)
                     {
-                        SelectedDeviceChanged(new DeviceChangedEventArgs(LockedSelectedDeviceClass));
+                        handler(new DeviceChangedEventArgs(LockedSelectedDeviceClass));
                     }
 	            }
 
