@@ -172,6 +172,7 @@ namespace Devices.SignalRHost
             {
                 AppLog.Log(TraceEventType.Information, "MainWindow", "File Found..");
                 Image infoImage = Image.FromFile(infoImagePath);;
+                infoImage.Dispose();
             }
             AppLog.Log(TraceEventType.Information, "MainWindow", "Initializing Mono Image. Done");
 
