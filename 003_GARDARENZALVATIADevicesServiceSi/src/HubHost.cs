@@ -180,7 +180,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             
             //Enable cross domain for the web pages whose origins the AllowedOrigins setting lists
             var corsPolicy = new CorsPolicy { AllowAnyHeader = true, AllowAnyMethod = true, SupportsCredentials = true };
-            foreach (var origin in (ConfigurationManager.AppSettings["AllowedOrigins"] ?? string.Empty).Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (var origin in (ConfigurationManager.AppSettings["AllowedOrigins"] ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 corsPolicy.Origins.Add(origin);
             }

@@ -20,7 +20,8 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
             Assert.Equal("Scanner", DeviceFactory.GetDeviceMakeFromClassName("ScannerSimulator"));
             Assert.Equal(string.Empty, DeviceFactory.GetDeviceMakeFromClassName("NoSuchScanner"));
 
-            var another = new ApiContainer();
+            // A second container, as XmlSerializer makes for each catalog it reads.
+            new ApiContainer();
             Assert.Equal("Scanner", DeviceFactory.GetDeviceMakeFromClassName("ScannerSimulator"));
         }
 
