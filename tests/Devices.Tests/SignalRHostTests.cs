@@ -31,7 +31,7 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
         [Fact]
         public void TheProgramServesTheHubUntilShutDown()
         {
-            var exe = TestSupport.BuiltProgram("001_DevicesSignalRHost/bin/{0}/Devices.SignalRHost.app/Contents/MacOS/Devices.SignalRHost.exe");
+            var exe = TestSupport.BuiltProgram("Devices.SignalRHost/bin/{0}/Devices.SignalRHost.app/Contents/MacOS/Devices.SignalRHost.exe");
             var start = new ProcessStartInfo("mono", "Devices.SignalRHost.exe")
             {
                 WorkingDirectory = Path.GetDirectoryName(exe), UseShellExecute = false, RedirectStandardOutput = true
