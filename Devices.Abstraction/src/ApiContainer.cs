@@ -61,8 +61,8 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 		{
             // Lower-cased to match the keys stored by Load; a null class name throws here, and an
             // unknown one returns null.
-            var className2 = className.ToLower();
-            return ClassToApi.ContainsKey(className2) ? ClassToApi[className2] : null;
+            var key = className.ToLower();
+            return ClassToApi.ContainsKey(key) ? ClassToApi[key] : null;
         }
     }
 }

@@ -24,13 +24,13 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         /// Delegate for device changed event
         /// </summary>
         /// <param name="args"></param>
-        public delegate void DeviveChangedDelegate(DeviceChangedEventArgs args);
+        public delegate void DeviceChangedDelegate(DeviceChangedEventArgs args);
         private static readonly object SelectedDeviceSyncRoot = new object();
 
         /// <summary>
         /// EventHandler for when device changes.
         /// </summary>
-        public static event DeviveChangedDelegate SelectedDeviceChanged;
+        public static event DeviceChangedDelegate SelectedDeviceChanged;
         private static string LockedSelectedDeviceClass { get; set; }
 
 		public delegate Device FnCreateDevice(string sDevice);

@@ -6,7 +6,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
     public static class MvxApi
     {
-        #region "Constatns"
+        #region "Constants"
 
         //========================
         // Windows Message

@@ -336,8 +336,8 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 AppLog.Log(System.Diagnostics.TraceEventType.Information, LogMessagePrefix,
                     string.Format("Firing MicrEvent, Transaction: {0}, Document: {1}, MICR: {2}",
                     trn, sourceCheck.ScannerDocIdNumber, micr));
-                var microrEvent = new DeviceMicrEvent(trn, micr);
-                OnDeviceMicrEvent(microrEvent);
+                var micrEvent = new DeviceMicrEvent(trn, micr);
+                OnDeviceMicrEvent(micrEvent);
 
                 AppLog.Log(System.Diagnostics.TraceEventType.Information, LogMessagePrefix,
                     string.Format("ScannerSimulator: Firing DeviceImageEvent: '{0}'", TransactionNumber));

@@ -232,7 +232,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             get
             {
                 Log(TraceEventType.Information, "Checking if API is installed");
-                bool IsAPIInstalled = false;
+                bool isInstalled = false;
                 try
                 {
                     StringBuilder versionString = new StringBuilder(LongStringBufferSize);
@@ -240,14 +240,14 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                     // The version is queried twice and only the second result decides the return
                     // value. An exception, for example from the native library failing to load, is
                     // logged and counts as not installed.
-                    IsAPIInstalled = CheckApiReturn(VxFunctions.VApiGetVersion(versionString, LongStringBufferSize), DocumentIdNone, "VApiGetVersion");
+                    isInstalled = CheckApiReturn(VxFunctions.VApiGetVersion(versionString, LongStringBufferSize), DocumentIdNone, "VApiGetVersion");
                 }
                 catch (Exception e)
                 {
                     Log(TraceEventType.Error, string.Format("Exception occurred while getting the VisionAPI.dll version: {0}", e.ToString()));
                 }
-                Log(TraceEventType.Information, "IsAPIInstalled returning - " + IsAPIInstalled.ToString());
-                return IsAPIInstalled;
+                Log(TraceEventType.Information, "IsAPIInstalled returning - " + isInstalled.ToString());
+                return isInstalled;
             }
         }
 
@@ -658,17 +658,17 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
         private string ReadPPString(IntPtr pptr, short pLen)
         {
-            IntPtr[] ptr2 = new IntPtr[1];
+            IntPtr[] stringPointer = new IntPtr[1];
             // pptr is the address of a pinned IntPtr slot that the API fills with a string
             // pointer. This reads that pointer, copies pLen bytes from it, and then frees it with
             // CoTaskMem. That assumes the API allocates the string in the COM task allocator.
-            Marshal.Copy(pptr, ptr2, 0, 1);
+            Marshal.Copy(pptr, stringPointer, 0, 1);
 
             byte[] b = new byte[pLen];
             // The text is decoded as ASCII from exactly pLen bytes, so bytes of 0x80 and above
             // come back as '?'.
-            Marshal.Copy(ptr2[0], b, 0, pLen);
-            Marshal.FreeCoTaskMem(ptr2[0]);
+            Marshal.Copy(stringPointer[0], b, 0, pLen);
+            Marshal.FreeCoTaskMem(stringPointer[0]);
             return Encoding.ASCII.GetString(b);
         }
         protected void LoadDeviceInfo()

@@ -67,10 +67,8 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                 {
                     AppLog.Log(TraceEventType.Information, LogMessagePrefix, "Initializing...");
                     _instance = new HubHost();
-                    List<string> dummyList = new List<string>();
-                    string errString = string.Empty;
                     //Populate the array of installed oem APIs
-                    DeviceFactory.GetInstalledDevices(out dummyList, out errString);
+                    DeviceFactory.GetInstalledDevices(out _, out _);
                     TaskScheduler.UnobservedTaskException += new EventHandler<UnobservedTaskExceptionEventArgs>(TaskScheduler_UnobservedTaskException);
                     AppLog.Log(TraceEventType.Information, LogMessagePrefix, "Initialized.");
                 } 
@@ -201,7 +199,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
 
             #region CamelCase serialization settings
 
-            var settings1 = new JsonSerializerSettings
+            var settings = new JsonSerializerSettings
             {
                 ContractResolver = new FilteredCamelCasePropertyNamesContractResolver()
                 {
@@ -219,8 +217,8 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                 }
             };
 
-            var serializer1 = JsonSerializer.Create(settings1);
-            GlobalHost.DependencyResolver.Register(typeof(JsonSerializer), () => serializer1);
+            var serializer = JsonSerializer.Create(settings);
+            GlobalHost.DependencyResolver.Register(typeof(JsonSerializer), () => serializer);
             #endregion
 
         }

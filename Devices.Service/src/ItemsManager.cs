@@ -47,9 +47,9 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
 
         public ItemsManager(SessionType sessionType)
         {
-            BWorker1 = false;
-            BWorker2 = false;
-            BWorker3 = false;
+            Worker1Started = false;
+            Worker2Started = false;
+            Worker3Started = false;
             Log(TraceEventType.Information, "Creating _itemsBeingScanned");
             _itemsBeingScanned = new ConcurrentDictionary<int, Item>();
             Log(TraceEventType.Information, "_itemsBeingScanned Created");
@@ -71,9 +71,9 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
         /// These flags are static and shared by every ItemsManager instance, and they are read and
         /// set without a lock.
         /// </summary>
-        private static bool BWorker1 { get; set; }
-        private static bool BWorker2 { get; set; }
-        private static bool BWorker3 { get; set; }
+        private static bool Worker1Started { get; set; }
+        private static bool Worker2Started { get; set; }
+        private static bool Worker3Started { get; set; }
         private static int NumberOfWorkers { get; set; }
 
         /// <summary>
@@ -144,15 +144,15 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
                         // item, up to NumberOfWorkers.
                         if (workerNumber == 1 && NumberOfWorkers > 1)
                         {
-                            if (!BWorker2)
+                            if (!Worker2Started)
                             {
-                                BWorker2 = true;
+                                Worker2Started = true;
                                 StartWorker(2, itemRequestQueue, dataResponseDictionary, imageResponseDictionary, rdwsController);
                             }
 
-                            if (!BWorker3 && NumberOfWorkers > 2)
+                            if (!Worker3Started && NumberOfWorkers > 2)
                             {
-                                BWorker3 = true;
+                                Worker3Started = true;
                                 StartWorker(3, itemRequestQueue, dataResponseDictionary, imageResponseDictionary, rdwsController);
                             }
                         }
@@ -262,9 +262,9 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
         {
             if (SessionType == SessionType.Rdc)
             {
-                if (!BWorker1)
+                if (!Worker1Started)
                 {
-                    BWorker1 = true;
+                    Worker1Started = true;
                     StartWorker(1, _itemRequestQueue, _dataResponseDictionary, _imageResponseDictionary, RdwsController);
                 }
 

@@ -11,7 +11,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
 
     public class WebFaultDetail
     {
-        #region construcors
+        #region Constructors
 	    public WebFaultDetail()
         {
             Timestamp = DateTime.Now;

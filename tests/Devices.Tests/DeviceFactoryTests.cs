@@ -68,7 +68,7 @@ namespace GARDAREN.ZALVATIA.Devices.Tests
         public void SelectedDeviceClassNotifiesOnlyRealChanges()
         {
             var seen = new List<string>();
-            DeviceFactory.DeviveChangedDelegate handler = args => seen.Add(args.DeviceClass);
+            DeviceFactory.DeviceChangedDelegate handler = args => seen.Add(args.DeviceClass);
             DeviceFactory.SelectedDeviceChanged += handler;
             try
             {
