@@ -536,7 +536,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 return; 
             }
 
-            if (!CheckApiReturn(DccApi.BUICInit(), 0, "BUICInit"))
+            if (!CheckApiReturn(DccApi.BUICInit(), DocumentIdNone, "BUICInit"))
             {
                 return;
             }
@@ -544,7 +544,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             this._closed = false;
 
 		    Log(TraceEventType.Information, string.Format("Firing DeviceEvent: DEVICE_CONNECTED - '{0}'", this._documentId));
-            DeviceEvent evnt = new DeviceEvent(0, DeviceMessage.DEVICE_CONNECTED, 0);
+            DeviceEvent evnt = new DeviceEvent(DocumentIdNone, DeviceMessage.DEVICE_CONNECTED, 0);
             this.OnDeviceEvent?.Invoke(evnt);
 
             if (!GetScannerInfo() || !ConfigureDevice())
@@ -556,7 +556,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         private bool SetIniFile()
         {
             // INI is used to configure properties that are not supported by the native C API
-            return SetParamString(135, GetIniFilePath());
+            return SetParamString(DccApi.CFG_INIPATH, GetIniFilePath());
         }
 
         private bool SetFirmwareFile()
@@ -575,13 +575,13 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             // exist.
             if (!File.Exists(FirmwareFilePath))
             {
-                ReportError(0, Error_DEVICE.INVALID_PARAMETERS, "Firmware File Not Found");
+                ReportError(DocumentIdNone, Error_DEVICE.INVALID_PARAMETERS, "Firmware File Not Found");
                 Log(TraceEventType.Error, "Firmare File Not Found");
                 return false;
             }
             else
             {
-                return SetParamString(138, FirmwareFilePath);
+                return SetParamString(DccApi.CFG_FIRMWAREPATH, FirmwareFilePath);
             }
         }
 
@@ -590,9 +590,8 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             // Builds the same per-user device folder as UserProductDirectory, e.g.
             // "C:\Users\x\Documents/LanroLor/Devices/BUICSCAN.INI".
             var appData = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            var ps = Brand;
-            var devicesPath = $"{appData}/{ps}/Devices/";
-            var iniFilePath = devicesPath + "BUICSCAN.INI";
+            var devicesPath = $"{appData}/{Brand}/Devices/";
+            var iniFilePath = devicesPath + DccApi.INIPATH_DEFAULT_INI;
             Log(TraceEventType.Information, $"Searching for INI file: ({iniFilePath})");
             if (File.Exists(iniFilePath))
             {
@@ -601,7 +600,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             }
 
             Log(TraceEventType.Information, "INI file not found - not using INI file");
-            return "NOINI";
+            return DccApi.INIPATH_NO_INI;
         }
 
         private bool GetScannerInfo()
@@ -609,11 +608,11 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             byte major = 0;
             byte minor = 0;
             // Capacity 255 sets the buffer size that the native call writes into.
-            StringBuilder manufacturer = new StringBuilder(255);
-            StringBuilder model = new StringBuilder(255);
-            StringBuilder version = new StringBuilder(255);
+            StringBuilder manufacturer = new StringBuilder(DccApi.STRING_BUFFER_SIZE);
+            StringBuilder model = new StringBuilder(DccApi.STRING_BUFFER_SIZE);
+            StringBuilder version = new StringBuilder(DccApi.STRING_BUFFER_SIZE);
 
-            if (!CheckApiReturn(DccApi.BUICGetScannerInfo(ref major, ref minor, manufacturer, model, version, 0), 0, "BUICGetScannerInfo"))
+            if (!CheckApiReturn(DccApi.BUICGetScannerInfo(ref major, ref minor, manufacturer, model, version, 0), DocumentIdNone, "BUICGetScannerInfo"))
             {
                 return false;
             }
@@ -623,7 +622,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             Log(TraceEventType.Information, $"Firmware Version: {version}");
             Log(TraceEventType.Information, $"API Version: {this.GetApiVersion()}");
 
-            StringBuilder serialNo = new StringBuilder(255);
+            StringBuilder serialNo = new StringBuilder(DccApi.STRING_BUFFER_SIZE);
             int serialNoLength = 0;
             int actLength = 0;
             // The return value of this call is not checked, so a failed read leaves serialNo
@@ -650,7 +649,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
             // The scanner type read here selects the CX30-only scan mode and the endorsement start
             // positions later on, so it must be read before ConfigureDevice runs.
-            this._scannerType = GetParam(167);
+            this._scannerType = GetParam(DccApi.CFG_MISC_SCANNER_TYPE);
             Log(TraceEventType.Information, $"Scanner Type: {_scannerType}");
 
             return true;
@@ -673,20 +672,20 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         /// </summary>
         private bool ConfigureDevice()
         {
-            if (!this.SetParam(7, (int)BuicApi.Enable.ON))
+            if (!this.SetParam(DccApi.CFG_DEV_DOUBLE_FEED, (int)BuicApi.Enable.ON))
             {
                 return false;
             }
             Log(TraceEventType.Information, "Double feed detection enabled");
 
-            if (!this.SetParam(57, 2))
+            if (!this.SetParam(DccApi.CFG_MICR_FORMAT, DccApi.MICR_FORMAT_ALL_SPACES))
             {
                 return false;
             }
             Log(TraceEventType.Information, "MICR format set to MICR_FORMAT_ALL_SPACES");
 
             var enableBatching = !(SingleFeedMode || this.IsDropFeedScanner());
-            if (!this.SetParam(160, enableBatching ? (int)BuicApi.Enable.ON : (int)BuicApi.Enable.OFF))
+            if (!this.SetParam(DccApi.CFG_MISC_SCANBATCH_ENABLE, enableBatching ? (int)BuicApi.Enable.ON : (int)BuicApi.Enable.OFF))
             {
                 return false;
             }
@@ -711,12 +710,12 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         /// </summary>
         private bool ConfigureScanMode()
         {
-            if (this._scannerType != 30)
+            if (this._scannerType != DccApi.SCANNER_TYPE_CX30)
             {
                 return true;
             }
 
-            if (!this.SetParam(191, 1))
+            if (!this.SetParam(DccApi.CFG_SCAN_MODE, DccApi.CFG_SCAN_MODE_REVERSE))
             {
                 return false;
             }
@@ -734,11 +733,11 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         {
             if (this.Frank)
             {
-                if (this.GetParam(210) == (int)BuicApi.Enable.ON)
+                if (this.GetParam(DccApi.CFG_RO_FRANKER_INSTALLED) == (int)BuicApi.Enable.ON)
                 {
                     Log(TraceEventType.Information, "Device supports franking");
 
-                    if (!this.SetParam(196, (int)BuicApi.Enable.ON))
+                    if (!this.SetParam(DccApi.CFG_FRANK_MODE, (int)BuicApi.Enable.ON))
                     {
                         return false;
                     }
@@ -750,7 +749,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 Log(TraceEventType.Information, "Device does not support franking");
             }
 
-            if (!this.SetParam(196, (int)BuicApi.Enable.OFF))
+            if (!this.SetParam(DccApi.CFG_FRANK_MODE, (int)BuicApi.Enable.OFF))
             {
                 return false;
             }
@@ -796,7 +795,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             int retVal = DccApi.BUICClearDocument();
             if (retVal != (int)ReturnCode.B1000_NO_CHEQUES && retVal != (int)ReturnCode.B1000_DOUBLE_FEED)
             {
-                CheckApiReturn(retVal, 0, "BUICClearDocument");
+                CheckApiReturn(retVal, DocumentIdNone, "BUICClearDocument");
             }
         }
 
@@ -806,19 +805,19 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             // after it has exited. _closed stays false if the exit call fails.
             this.CmdStopScanning();
 
-            if (CheckApiReturn(DccApi.BUICExit(), 0, "BUICExit"))
+            if (CheckApiReturn(DccApi.BUICExit(), DocumentIdNone, "BUICExit"))
             {
                 this._closed = true;
 
                 Log(TraceEventType.Information, "Firing DeviceEvent: DEVICE_DISCONNECTED");
-                var evnt = new DeviceEvent(0, DeviceMessage.DEVICE_DISCONNECTED, 0, this);
+                var evnt = new DeviceEvent(DocumentIdNone, DeviceMessage.DEVICE_DISCONNECTED, 0, this);
                 this.OnDeviceEvent(evnt);
             }
         }
 
         private void CmdEject()
         {
-            if (CheckApiReturn(DccApi.BUICEjectDocument(), 0, "BUICEjectDocument"))
+            if (CheckApiReturn(DccApi.BUICEjectDocument(), DocumentIdNone, "BUICEjectDocument"))
             {
                 Log(TraceEventType.Information, "Document ejected");
             }
@@ -843,7 +842,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 // Success logging is turned off here because this call repeats every poll interval
                 // and would flood the log. Any non-negative status keeps the loop going; a
                 // negative one is reported as an error and ends the thread.
-                while (CheckApiReturn(status = DccApi.BUICStatus(), 0, "BUICStatus", false))
+                while (CheckApiReturn(status = DccApi.BUICStatus(), DocumentIdNone, "BUICStatus", false))
                 {
                     if (status == (int)BuicApi.Status.NO_DOCUMENT_INSERTED)
                     {
@@ -896,7 +895,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         {
             using (TSImageManager images = new TSImageManager())
             {
-                StringBuilder micrBuffer = new StringBuilder(255);
+                StringBuilder micrBuffer = new StringBuilder(DccApi.STRING_BUFFER_SIZE);
                 int micr_size = 0;
                 int RovStatus = 0;
                 DocStatus DocStat = DocStatus.CreateInstance();
@@ -942,11 +941,11 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
             if (this.Endorse && !string.IsNullOrEmpty(this.EndorseText))
             {
-                if (this.GetParam(207) == (int)BuicApi.Enable.ON)
+                if (this.GetParam(DccApi.CFG_RO_PRINT_CARTRIDGE_LOADED) == (int)BuicApi.Enable.ON)
                 {
                     Log(TraceEventType.Information, "Device supports endorsement");
 
-                    if (!this.SetParam(31, 1))
+                    if (!this.SetParam(DccApi.CFG_DEV_PRINTER, 1))
                     {
                         return false;
                     }
@@ -971,7 +970,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 }
             }
 
-            if (!this.SetParam(31, (int)BuicApi.Enable.OFF))
+            if (!this.SetParam(DccApi.CFG_DEV_PRINTER, (int)BuicApi.Enable.OFF))
             {
                 return false;
             }
@@ -1025,7 +1024,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             this.OnDeviceFormatEndorseTextEvent?.Invoke(formatTextEvent);
             Log(TraceEventType.Information, $"Formatted endorsement text: {formatTextEvent.FormattedEndorseText}");
 
-            if (!this.SetParam(106, 1))
+            if (!this.SetParam(DccApi.CFG_SETUP_BMPLOADONCE, 1))
             {
                 return false;
             }
@@ -1054,9 +1053,9 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
         private bool IsDropFeedScanner()
         {
-            return (this._scannerType == 30
-                    || this._scannerType == 500
-                    || this._scannerType == 600);
+            return (this._scannerType == DccApi.SCANNER_TYPE_CX30
+                    || this._scannerType == DccApi.SCANNER_TYPE_SB500
+                    || this._scannerType == DccApi.SCANNER_TYPE_SB600);
         }
 
         private abstract class EndorsementSettings
@@ -1130,7 +1129,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             /// </summary>
             public override int GetEndorsementStartPosition(int scannerType, string endorsementText)
             {
-                int startPosition = (scannerType == 30) ? EndorsementStartPositionCX30 : EndorsementStartPosition;
+                int startPosition = (scannerType == DccApi.SCANNER_TYPE_CX30) ? EndorsementStartPositionCX30 : EndorsementStartPosition;
 
                 DigitalCheck.Log(TraceEventType.Information, String.Format("Endorsement start position is {0}", startPosition));
 
@@ -1156,7 +1155,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             {
                 int startPosition;
 
-                if (scannerType == 30)
+                if (scannerType == DccApi.SCANNER_TYPE_CX30)
                 {
                     switch (endorsementText.Length)
                     {
@@ -1299,12 +1298,12 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
         private bool SetParam(int parameter, int value)
         {
-            return CheckApiReturn(DccApi.BUICSetParam(parameter, value), 0, $"BUICSetParam ({parameter}): {value}");
+            return CheckApiReturn(DccApi.BUICSetParam(parameter, value), DocumentIdNone, $"BUICSetParam ({parameter}): {value}");
         }
 
         private bool SetParamString(int parameter, string value)
         {
-            return CheckApiReturn(DccApi.BUICSetParamString(parameter, value), 0, $"BUICSetParamString ({parameter}): {value}");
+            return CheckApiReturn(DccApi.BUICSetParamString(parameter, value), DocumentIdNone, $"BUICSetParamString ({parameter}): {value}");
         }
 
         private static void Log(TraceEventType entryType, string message)

@@ -527,7 +527,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             if (DeviceState != VxDeviceState.NotInitialized && DeviceState != VxDeviceState.Unknown)
             {
                 Log(TraceEventType.Error, "Scanner is already initialized. Current state is " + DeviceState.ToString());
-                FireDeviceErrorEvent(0, Error_DEVICE.INVALID_PARAMETERS, "Scanner in invalid state");
+                FireDeviceErrorEvent(DocumentIdNone, Error_DEVICE.INVALID_PARAMETERS, "Scanner in invalid state");
                 return;
             }
 
@@ -537,7 +537,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
                 if (VxDevices.Count == 0)
                 {
-                    FireDeviceErrorEvent(0, Error_DEVICE.COMMUNICATION_FAILURE, "Unable to locate any connected Panini devices");
+                    FireDeviceErrorEvent(DocumentIdNone, Error_DEVICE.COMMUNICATION_FAILURE, "Unable to locate any connected Panini devices");
                     return;
                 }
 
@@ -1345,7 +1345,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         private void HandleStandBy()
         {
             Log(TraceEventType.Information, "Firing DeviceEvent: STANDBY");
-            DeviceEvent evt = new DeviceEvent(0, DeviceMessage.STANDBY, 0, this as IDevice);
+            DeviceEvent evt = new DeviceEvent(DocumentIdNone, DeviceMessage.STANDBY, 0, this as IDevice);
             OnDeviceEvent(evt);
         }
 
@@ -1449,63 +1449,63 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             // COMMUNICATION_FAILURE.
             switch (errorCode)
             {
-                case 7:
+                case MvxApi.DEVICE_ERR_SORTER_ERROR_PENDING:
                     return Error_DEVICE.SORTER_ERROR_PENDING;
-                case 9:
+                case MvxApi.DEVICE_ERR_FEED_FAILURE:
                     return Error_DEVICE.FEED_FAILURE;
-                case 10:
+                case MvxApi.DEVICE_ERR_FULL_POCKET:
                     return Error_DEVICE.FULL_POCKET;
-                case 11:
+                case MvxApi.DEVICE_ERR_SAFETY:
                     return Error_DEVICE.SAFETY;
-                case 12:
+                case MvxApi.DEVICE_ERR_GET_LAST_DOC_POCKETED_ID:
                     return Error_DEVICE.GET_LAST_DOC_POCKETED_ID;
-                case 13:
+                case MvxApi.DEVICE_ERR_FEED_DOCUMENT:
                     return Error_DEVICE.FEED_DOCUMENT;
-                case 14:
+                case MvxApi.DEVICE_ERR_TRACK_NOT_CLEAR:
                     return Error_DEVICE.TRACK_NOT_CLEAR;
-                case 15:
+                case MvxApi.DEVICE_ERR_SET_POCKET:
                     return Error_DEVICE.SET_POCKET;
-                case 16:
+                case MvxApi.DEVICE_ERR_GET_LAST_DOC_ID:
                     return Error_DEVICE.GET_LAST_DOC_ID;
-                case 17:
+                case MvxApi.DEVICE_ERR_READ_MICR_SIZE:
                     return Error_DEVICE.READ_MICR_SIZE;
-                case 18:
+                case MvxApi.DEVICE_ERR_READ_MICR_WAVEFORM_CHUNK:
                     return Error_DEVICE.READ_MICR_WAVEFORM_CHUNK;
-                case 19:
+                case MvxApi.DEVICE_ERR_DIFFERENT_MICR_SIZE:
                     return Error_DEVICE.DIFFERENT_MICR_SIZE;
-                case 20:
+                case MvxApi.DEVICE_ERR_MICR_BUFFER_OVERFLOW:
                     return Error_DEVICE.MICR_BUFFER_OVERFLOW;
-                case 21:
+                case MvxApi.DEVICE_ERR_MICR_READING:
                     return Error_DEVICE.MICR_READING;
-                case 22:
+                case MvxApi.DEVICE_ERR_ACQUISITION_FAILED:
                     return Error_DEVICE.ACQUISITION_FAILED;
-                case 23:
+                case MvxApi.DEVICE_ERR_COMPRESSION_ERR:
                     return Error_DEVICE.COMPRESSION_ERR;
-                case 24:
+                case MvxApi.DEVICE_ERR_READ_ERROR:
                     return Error_DEVICE.READ_ERROR;
-                case 25:
+                case MvxApi.DEVICE_ERR_CREATE_COMPENSATION_TABLES:
                     return Error_DEVICE.CREATE_COMPENSATION_TABLES;
-                case 26:
+                case MvxApi.DEVICE_ERR_ID_CARD:
                     return Error_DEVICE.ID_CARD;
-                case 27:
+                case MvxApi.DEVICE_ERR_DEVICE_ENABLING:
                     return Error_DEVICE.DEVICE_ENABLING;
-                case 28:
+                case MvxApi.DEVICE_ERR_LOADING_OCR:
                     return Error_DEVICE.LOADING_OCR;
-                case 30:
+                case MvxApi.DEVICE_ERR_FEEDER_EMPTY:
                     return Error_DEVICE.FEEDER_EMPTY;
-                case 31:
+                case MvxApi.DEVICE_ERR_FREE_TRACK_FAILED:
                     return Error_DEVICE.FREE_TRACK_FAILED;
-                case 33:
+                case MvxApi.DEVICE_ERR_STANDBY:
                     return Error_DEVICE.STANDBY;
-                case 35:
+                case MvxApi.DEVICE_ERR_INVALID_SEND_PRINTER:
                     return Error_DEVICE.INVALID_SEND_PRINTER;
-                case 38:
+                case MvxApi.DEVICE_ERR_FEEDER_LIMIT:
                     return Error_DEVICE.FEEDER_LIMIT;
-                case 39:
+                case MvxApi.DEVICE_ERR_WAITING_FEEDER_EMPTY:
                     return Error_DEVICE.WAITING_FEEDER_EMPTY;
-                case 40:
+                case MvxApi.DEVICE_ERR_FEEDER_LIMIT_RESET:
                     return Error_DEVICE.FEEDER_LIMIT_RESET;
-                case 53:
+                case MvxApi.DEVICE_ERR_FRANKING_FAILED:
                     return Error_DEVICE.FRANKING_FAILED;
                 default:
                     return Error_DEVICE.COMMUNICATION_FAILURE;
