@@ -1310,7 +1310,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         {
             // Static so that the nested endorsement classes can log under the same "DigitalCheck"
             // source.
-            AppLog.Log(entryType, $"DigitalCheck", message);
+            AppLog.Log(entryType, "DigitalCheck", message);
         }
 
         /// <summary>

@@ -394,11 +394,9 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 // partly filled.
                 var checks = from chk in xmlDoc.Element("Checks").Elements("Check")
                              select chk;
-                int intItemCnt = 0;
                 int extItemCnt = 0;
                 foreach (var chk in checks)
                 {
-                    intItemCnt++;
                     // A Check without a MICR attribute, FrontImage or BackImage element throws and
                     // stops reading the rest of the file.
                     var micr = chk.Attribute("MICR").Value;
@@ -495,8 +493,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 // Bitmap may fail.
                 using (var ms = new MemoryStream(imgBuf))
                 {
-                    var bitmap = new Bitmap(ms);
-                    return bitmap;
+                    return new Bitmap(ms);
                 }
 
             }

@@ -38,7 +38,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         #region Private Fields
         private List<VxDevice> VxDevices = new List<VxDevice>();
         private DeviceInfo _deviceInfo = new DeviceInfo();
-        private byte _pocket = (byte)1;
+        private byte _pocket = 1;
         private GCHandle cbHandle;
         private bool _closed = true;
         private string _deviceMake = "Panini";
@@ -236,7 +236,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 try
                 {
                     StringBuilder versionString = new StringBuilder(LongStringBufferSize);
-                    uint apiVersionResultCode = VxFunctions.VApiGetVersion(versionString, LongStringBufferSize);
+                    VxFunctions.VApiGetVersion(versionString, LongStringBufferSize);
                     // The version is queried twice and only the second result decides the return
                     // value. An exception, for example from the native library failing to load, is
                     // logged and counts as not installed.
@@ -553,10 +553,10 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 }
                 else
                 {
-                    _pocket = (byte)1;
+                    _pocket = 1;
                 }
 
-                string serialNoStr = new String(vxDevice.DeviceSerialNumber.ToCharArray());
+                string serialNoStr = vxDevice.DeviceSerialNumber;
                 Log(TraceEventType.Information, "StartUp serialNumber: " + serialNoStr);
 
                 VisionXApiCallbackHandler cbFn = new VisionXApiCallbackHandler(ScannerMessage);
@@ -605,7 +605,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             GetScannerInfo();
             SetDeviceOnline();
             Log(TraceEventType.Information, "Firing DeviceEvent: DEVICE_CONNECTED");
-            DeviceEvent evt = new DeviceEvent(DocumentIdNone, DeviceMessage.DEVICE_CONNECTED, 0, this as IDevice);
+            DeviceEvent evt = new DeviceEvent(DocumentIdNone, DeviceMessage.DEVICE_CONNECTED, 0, this);
             // DEVICE_CONNECTED fires even if the device never reached OnLine. SetDeviceOnline only
             // raises an error event on timeout and does not stop the connect.
             OnDeviceEvent(evt);
@@ -638,7 +638,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 }
 
                 VxDevices.Clear();
-                for (int itemIndex = 0; itemIndex < (long)numItemsFound; itemIndex++)
+                for (int itemIndex = 0; itemIndex < numItemsFound; itemIndex++)
                 {
                     // This computes the address of entry itemIndex in the native array: base plus
                     // itemIndex times the struct size. With a 100-byte struct, entry 2 starts 200
@@ -675,8 +675,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         {
             short stringLength;
             IntPtr ptrContent = new IntPtr();
-            DeviceInfo tempDevInfo = new DeviceInfo();
-            IntPtr pDeviceInfo = Marshal.AllocHGlobal(Marshal.SizeOf(tempDevInfo));
+            IntPtr pDeviceInfo = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(DeviceInfo)));
             // ptrContent is pinned so the native call can write the string pointer into a fixed
             // address. The pin is released in finally.
             GCHandle gch = GCHandle.Alloc(ptrContent, GCHandleType.Pinned);
@@ -718,7 +717,6 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             SendPrinterData(DocumentIdNone);
 
             CheckApiReturn(VxFunctions.StartFeeding(_deviceId), DocumentIdNone, "StartFeeding");
-            return;
         }
 
         private void CmdStopScanning()
@@ -750,17 +748,16 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             uint ret = VxFunctions.ShutDown(_deviceId);
             if (CheckApiReturn(ret, DocumentIdNone, "ShutDown"))
             {
-                var sleepTime = WaitAfterShutdownMilliseconds;
-                Log(TraceEventType.Information, string.Format("Close waiting {0} milliseconds after shutting down.", sleepTime));
+                Log(TraceEventType.Information, string.Format("Close waiting {0} milliseconds after shutting down.", WaitAfterShutdownMilliseconds));
                 // This pause lets the session fully end before the same scanner is started again,
                 // and it only happens after a successful ShutDown.
-                Thread.Sleep(sleepTime);
+                Thread.Sleep(WaitAfterShutdownMilliseconds);
 
                 // A failed ShutDown leaves Closed false, fires no disconnect event and keeps the
                 // callback handle, since the native side may still call it.
                 _closed = true;
                 Log(TraceEventType.Information, "Firing DeviceEvent: DEVICE_DISCONNECTED");
-                DeviceEvent evt = new DeviceEvent(DocumentIdNone, DeviceMessage.DEVICE_DISCONNECTED, 0, this as IDevice);
+                DeviceEvent evt = new DeviceEvent(DocumentIdNone, DeviceMessage.DEVICE_DISCONNECTED, 0, this);
                 OnDeviceEvent(evt);
                 Dispose();
             }
@@ -876,7 +873,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             {
                 // A printer type equal to VisionXPrintType.Unknown means endorsing is unsupported.
                 // Any other value, including ones not listed, counts as supported.
-                _endorsingSupported = (modelType == (int)VisionXPrintType.Unknown) ? false : true;
+                _endorsingSupported = modelType != (int)VisionXPrintType.Unknown;
                 Log(TraceEventType.Information, string.Format("Device does {0} support endorsing. Printer type: {1}", _endorsingSupported ? string.Empty : "not", modelType));
             }
         }
@@ -1213,30 +1210,28 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
 
         private void HandleSorterNewDocument(int docId)
         {
-            // docId is already an int, so this conversion does not change the value.
-            int documentId = Convert.ToInt32(docId);
-            Log(TraceEventType.Information, string.Format("Firing DeviceEvent: SORTER_NEW_DOCUMENT - '{0}'", documentId));
-            DeviceEvent evt = new DeviceEvent(documentId, DeviceMessage.SORTER_NEW_DOCUMENT, 0, this as IDevice);
+            Log(TraceEventType.Information, string.Format("Firing DeviceEvent: SORTER_NEW_DOCUMENT - '{0}'", docId));
+            DeviceEvent evt = new DeviceEvent(docId, DeviceMessage.SORTER_NEW_DOCUMENT, 0, this);
             OnDeviceEvent(evt);
-            SendPrinterData(documentId);
+            SendPrinterData(docId);
         }
 
         private void HandleDocumentInsidePocket(int docId)
         {
             Log(TraceEventType.Information, string.Format("Firing DeviceEvent: SORTER_DOCUMENT_INSIDE_POCKET - '{0}'", docId));
-            DeviceEvent evt = new DeviceEvent(Convert.ToInt32(docId), DeviceMessage.SORTER_DOCUMENT_INSIDE_POCKET, 0, this as IDevice);
+            DeviceEvent evt = new DeviceEvent(docId, DeviceMessage.SORTER_DOCUMENT_INSIDE_POCKET, 0, this);
             OnDeviceEvent(evt);
         }
 
         private void HandleSorterSetItemOutput(int docId)
         {
             Log(TraceEventType.Information, string.Format("Firing DeviceEvent: SORTER_SET_ITEM_OUTPUT - '{0}'", docId));
-            DeviceEvent evt = new DeviceEvent(Convert.ToInt32(docId), DeviceMessage.SORTER_SET_ITEM_OUTPUT, 0, this as IDevice);
+            DeviceEvent evt = new DeviceEvent(docId, DeviceMessage.SORTER_SET_ITEM_OUTPUT, 0, this);
             OnDeviceEvent(evt);
 
             // The pocket is decided once in CmdConnect from ExitOutsidePocket. Changing
             // ExitOutsidePocket after connecting has no effect until the next connect.
-            CheckApiReturn(VxFunctions.SetPocket(_deviceId, docId, _pocket), Convert.ToInt32(docId), string.Format("SetPocket: {0}", _pocket));
+            CheckApiReturn(VxFunctions.SetPocket(_deviceId, docId, _pocket), docId, string.Format("SetPocket: {0}", _pocket));
         }
 
         private void HandleSorterMicrAvailable(uint docId)
@@ -1257,7 +1252,7 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
             int documentId = Convert.ToInt32(docId);
 
             Log(TraceEventType.Information, string.Format("Firing DeviceEvent: SET_DOWNSTREAM_OPTIONS - '{0}'", docId));
-            DeviceEvent evt = new DeviceEvent(documentId, DeviceMessage.SET_DOWNSTREAM_OPTIONS, 0, this as IDevice);
+            DeviceEvent evt = new DeviceEvent(documentId, DeviceMessage.SET_DOWNSTREAM_OPTIONS, 0, this);
             OnDeviceEvent(evt);
 
             if (Frank)
@@ -1338,14 +1333,14 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
         private void HandleDocComplete(int docId)
         {
             Log(TraceEventType.Information, string.Format("Firing DeviceEvent: DOC_COMPLETED - '{0}'", docId));
-            DeviceEvent evt = new DeviceEvent(Convert.ToInt32(docId), DeviceMessage.DOC_COMPLETED, 0, this as IDevice);
+            DeviceEvent evt = new DeviceEvent(docId, DeviceMessage.DOC_COMPLETED, 0, this);
             OnDeviceEvent(evt);
         }
 
         private void HandleStandBy()
         {
             Log(TraceEventType.Information, "Firing DeviceEvent: STANDBY");
-            DeviceEvent evt = new DeviceEvent(DocumentIdNone, DeviceMessage.STANDBY, 0, this as IDevice);
+            DeviceEvent evt = new DeviceEvent(DocumentIdNone, DeviceMessage.STANDBY, 0, this);
             OnDeviceEvent(evt);
         }
 

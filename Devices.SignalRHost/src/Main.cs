@@ -26,8 +26,6 @@ namespace Devices.SignalRHost
 
             NSApplication.Init();
             NSApplication.Main(args);
-            return;
-
         }
     }
 
@@ -171,7 +169,7 @@ namespace Devices.SignalRHost
             if (System.IO.File.Exists(infoImagePath))
             {
                 AppLog.Log(TraceEventType.Information, "MainWindow", "File Found..");
-                Image infoImage = Image.FromFile(infoImagePath);;
+                Image infoImage = Image.FromFile(infoImagePath);
                 infoImage.Dispose();
             }
             AppLog.Log(TraceEventType.Information, "MainWindow", "Initializing Mono Image. Done");
