@@ -562,12 +562,9 @@ namespace GARDAREN.ZALVATIA.Devices.Abstraction.Library
                 VisionXApiCallbackHandler cbFn = new VisionXApiCallbackHandler(ScannerMessage);
                 // The delegate is pinned in a GCHandle because the native API keeps calling it
                 // after StartUp returns. If it were collected, the next ScannerMessage callback
-                // would call into freed memory. Dispose releases the handle, and so does the next
-                // connect for the handle of one that failed.
-                if (cbHandle.IsAllocated)
-                {
-                    cbHandle.Free();
-                }
+                // would call into freed memory. Dispose releases the handle, and the next connect
+                // calls it for the handle of one that failed.
+                Dispose();
                 cbHandle = GCHandle.Alloc(cbFn); //To prevent garbage collection
                 _deviceId = 0;
                 if(CheckApiReturn(VxFunctions.StartUp(serialNoStr, cbFn, out _deviceId), DocumentIdNone, "Startup"))
