@@ -262,6 +262,22 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             return DeviceStatus;
         }
 
+        /// <summary>
+        /// Starts the scanner; if it throws, the scanning flag set before is cleared again.
+        /// </summary>
+        private void StartScanning(IScanner scanner)
+        {
+            try
+            {
+                scanner.StartScanning();
+            }
+            catch (Exception)
+            {
+                IsDeviceScanning = false;
+                throw;
+            }
+        }
+
         private EndorsementPosition GetEndorsementPosition(SessionType sessionType)
         {
             return sessionType == SessionType.Cashletting ? EndorsementPosition.Right : EndorsementPosition.Left;
@@ -682,15 +698,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             // rather than RescanItem.
             Rescan = false;
 
-            try
-            {
-                middlewareDevice.ScannerDevice.StartScanning();
-            }
-            catch (Exception)
-            {
-                IsDeviceScanning = false;
-                throw;
-            }
+            StartScanning(middlewareDevice.ScannerDevice);
 
             statusString = SetDeviceStatus(Resources.Device_ScanStarted);
             Log(TraceEventType.Information, statusString);
@@ -736,15 +744,7 @@ namespace GARDAREN.ZALVATIA.Devices.Service.SignalR
             // The DOC_COMPLETED handler fills it in.
             RescanItem = null;
 
-            try
-            {
-                middlewareDevice.ScannerDevice.StartScanning();
-            }
-            catch (Exception)
-            {
-                IsDeviceScanning = false;
-                throw;
-            }
+            StartScanning(middlewareDevice.ScannerDevice);
 
             statusString = SetDeviceStatus(Resources.Device_ScanStarted);
             Log(TraceEventType.Information, statusString);
